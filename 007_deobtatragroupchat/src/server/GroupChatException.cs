@@ -48,7 +48,7 @@ namespace de.obtatra.groupchat.server
 			SerializationInfo info,
 			StreamingContext context)
 		{
-			info.AddValue(GroupChatConstants.testLocationConstString, errorLocation, typeof(string));
+			info.AddValue(GroupChatConstants.errorLocationConstString, errorLocation, typeof(string));
 			base.GetObjectData (info, context);
 		}
 

@@ -9,6 +9,7 @@ using Microsoft.Win32;
 using de.obtatra.sharedcommon;
 using de.obtatra.groupchat.gcadminserverlib;
 using de.obtatra.groupchat.gcconfig;
+using de.obtatra.groupchat.socketserver;
 
 namespace de.obtatra.groupchat.server
 {

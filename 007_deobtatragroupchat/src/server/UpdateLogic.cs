@@ -8,7 +8,7 @@ namespace de.obtatra.groupchat.server
 	using System.Data.SqlClient;
 	using System.Data.OleDb;
 	using de.obtatra.groupchat;
-	using ADMINLib;
+	using de.obtatra.groupchat.socketserver;
 
 	/// <summary>
 	/// Logik zur Update-Prüfung, Update-Download und Update-Ausführung des Server-Checks

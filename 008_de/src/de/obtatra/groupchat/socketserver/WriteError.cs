@@ -11,7 +11,9 @@ namespace de.obtatra.groupchat.socketserver
 		{
 			LogFile = 1, 
 			EMail = 2,
-			EventLog = 3
+			EventLog = 3,
+			both = 4,
+			ALL = 5
 		}
 		
 		private static Hashtable _hshServiceSet;
@@ -31,6 +33,11 @@ namespace de.obtatra.groupchat.socketserver
 				case Delivery.EMail:
 					break;
 				case Delivery.EventLog:
+					writeEventLog(strErrCode, strErrDesc, strException);
+					break;
+				case Delivery.both:
+				case Delivery.ALL:
+					writeFile(strErrCode, strErrDesc, strException);
 					writeEventLog(strErrCode, strErrDesc, strException);
 					break;
 			}
