@@ -1214,15 +1214,15 @@ namespace de.obtatra.groupchat.gcconfig
 
                     Command.Parameters.Add(new NpgsqlParameter(SQLRooms.SQLObject_tmValidFrom(), NpgsqlTypes.NpgsqlDbType.Time));
                     // ToShortTimeString drops the seconds; for example 14:35:50 is sent as 14:35.
-                    // The parsed value gets the current date, which the Time parameter ignores.
+                    // The parsed value gets the current date; only its time of day is sent.
                     DateTime objFromTime = DateTime.Parse(objRoom.dtVAlidFromTime.ToShortTimeString(), objDateTimeFormat);
-                    Command.Parameters[SQLRooms.SQLObject_tmValidFrom()].Value = objFromTime;
+                    Command.Parameters[SQLRooms.SQLObject_tmValidFrom()].Value = objFromTime.TimeOfDay;
 
                     Command.Parameters.Add(new NpgsqlParameter(SQLRooms.SQLObject_tmValidTO(), NpgsqlTypes.NpgsqlDbType.Time));
                     // The same conversion for the end time; an end before the start is not
                     // rejected here.
                     DateTime objToTime = DateTime.Parse(objRoom.dtVAlidToTime.ToShortTimeString(), objDateTimeFormat);
-                    Command.Parameters[SQLRooms.SQLObject_tmValidTO()].Value = objToTime;
+                    Command.Parameters[SQLRooms.SQLObject_tmValidTO()].Value = objToTime.TimeOfDay;
                 }
 
                 
@@ -1433,12 +1433,12 @@ namespace de.obtatra.groupchat.gcconfig
                     Command.Parameters.Add(new NpgsqlParameter(SQLRooms.SQLObject_tmValidFrom(), NpgsqlTypes.NpgsqlDbType.Time));
                     // Seconds are dropped by ToShortTimeString.
                     DateTime objFromTime = DateTime.Parse(objRoom.dtVAlidFromTime.ToShortTimeString(), objDateTimeFormat);
-                    Command.Parameters[SQLRooms.SQLObject_tmValidFrom()].Value = objFromTime;
+                    Command.Parameters[SQLRooms.SQLObject_tmValidFrom()].Value = objFromTime.TimeOfDay;
 
                     Command.Parameters.Add(new NpgsqlParameter(SQLRooms.SQLObject_tmValidTO(), NpgsqlTypes.NpgsqlDbType.Time));
                     // An end before the start is not rejected here.
                     DateTime objToTime = DateTime.Parse(objRoom.dtVAlidToTime.ToShortTimeString(), objDateTimeFormat);
-                    Command.Parameters[SQLRooms.SQLObject_tmValidTO()].Value = objToTime;
+                    Command.Parameters[SQLRooms.SQLObject_tmValidTO()].Value = objToTime.TimeOfDay;
                 }
 
                 
@@ -1950,9 +1950,8 @@ namespace de.obtatra.groupchat.gcconfig
                 // The room name is sent as given.
                 Command.Parameters["in_strRoom"].Value = strRoomName;
 
-                Command.Parameters.Add(new NpgsqlParameter("in_intHistory", NpgsqlTypes.NpgsqlDbType.Varchar));
-                // The history setting from Config is sent as varchar; the procedure must accept it
-                // in that form.
+                Command.Parameters.Add(new NpgsqlParameter("in_intHistory", NpgsqlTypes.NpgsqlDbType.Integer));
+                // The history setting from Config is sent as an integer.
                 Command.Parameters["in_intHistory"].Value = Config.MessageHistory;
 
                 // Each cell becomes a string; DBNull becomes an empty string.
@@ -2248,7 +2247,7 @@ namespace de.obtatra.groupchat.gcconfig
                 else
                 {
                     // An unused bound is sent with a null value.
-                    Command.Parameters["fromdate"].Value = null;
+                    Command.Parameters["fromdate"].Value = DBNull.Value;
                 }
 
                 Command.Parameters.Add(new NpgsqlParameter("todate", NpgsqlTypes.NpgsqlDbType.Date));
@@ -2261,20 +2260,20 @@ namespace de.obtatra.groupchat.gcconfig
                 else
                 {
                     // An unused bound is sent with a null value.
-                    Command.Parameters["todate"].Value = null;
+                    Command.Parameters["todate"].Value = DBNull.Value;
                 }
 
                 Command.Parameters.Add(new NpgsqlParameter("fromtime", NpgsqlTypes.NpgsqlDbType.Time));
                 if (strFromTime != null)
                 {
-                    // The parsed time gets the current date, which the Time parameter ignores.
+                    // The parsed time gets the current date; only its time of day is sent.
                     DateTime objFromTime = DateTime.Parse(strFromTime, objDateTimeFormat);
-                    Command.Parameters["fromtime"].Value = objFromTime;
+                    Command.Parameters["fromtime"].Value = objFromTime.TimeOfDay;
                 }
                 else
                 {
                     // An unused bound is sent with a null value.
-                    Command.Parameters["fromtime"].Value = null;
+                    Command.Parameters["fromtime"].Value = DBNull.Value;
                 }
 
                 Command.Parameters.Add(new NpgsqlParameter("totime", NpgsqlTypes.NpgsqlDbType.Time));
@@ -2282,17 +2281,17 @@ namespace de.obtatra.groupchat.gcconfig
                 {
                     // Parsed the same way as the lower time.
                     DateTime objToTime = DateTime.Parse(strToTime, objDateTimeFormat);
-                    Command.Parameters["totime"].Value = objToTime;
+                    Command.Parameters["totime"].Value = objToTime.TimeOfDay;
                 }
                 else
                 {
                     // An unused bound is sent with a null value.
-                    Command.Parameters["totime"].Value = null;
+                    Command.Parameters["totime"].Value = DBNull.Value;
                 }
 
                 Command.Parameters.Add(new NpgsqlParameter("strjidornick", NpgsqlTypes.NpgsqlDbType.Varchar));
                 // Null when no jid or nick filter is used.
-                Command.Parameters["strjidornick"].Value = strForJidOrNick;
+                Command.Parameters["strjidornick"].Value = (object)strForJidOrNick ?? DBNull.Value;
 
                 Command.Parameters.Add(new NpgsqlParameter("inbooljid", NpgsqlTypes.NpgsqlDbType.Integer));
                 // 1 or 0 only when a filter text is present, otherwise 0.
@@ -2300,11 +2299,11 @@ namespace de.obtatra.groupchat.gcconfig
 
                 Command.Parameters.Add(new NpgsqlParameter("strroomname", NpgsqlTypes.NpgsqlDbType.Varchar));
                 // Null when all rooms are wanted.
-                Command.Parameters["strroomname"].Value = strroomname;
+                Command.Parameters["strroomname"].Value = (object)strroomname ?? DBNull.Value;
 
                 Command.Parameters.Add(new NpgsqlParameter("strbodycontent", NpgsqlTypes.NpgsqlDbType.Varchar));
                 // Null when any message text is wanted.
-                Command.Parameters["strbodycontent"].Value = strbodycontent;
+                Command.Parameters["strbodycontent"].Value = (object)strbodycontent ?? DBNull.Value;
 
                 // The rows for the requested page.
                 objReturnValueData = execSqlSelect(Command);
@@ -2343,7 +2342,7 @@ namespace de.obtatra.groupchat.gcconfig
                 else
                 {
                     // An unused bound is sent with a null value.
-                    Command_new.Parameters["fromdate"].Value = null;
+                    Command_new.Parameters["fromdate"].Value = DBNull.Value;
                 }
 
                 Command_new.Parameters.Add(new NpgsqlParameter("todate", NpgsqlTypes.NpgsqlDbType.Date));
@@ -2356,7 +2355,7 @@ namespace de.obtatra.groupchat.gcconfig
                 else
                 {
                     // An unused bound is sent with a null value.
-                    Command_new.Parameters["todate"].Value = null;
+                    Command_new.Parameters["todate"].Value = DBNull.Value;
                 }
 
                 Command_new.Parameters.Add(new NpgsqlParameter("fromtime", NpgsqlTypes.NpgsqlDbType.Time));
@@ -2364,12 +2363,12 @@ namespace de.obtatra.groupchat.gcconfig
                 if (strFromTime != null)
                 {
                     DateTime objFromTime = DateTime.Parse(strFromTime, objDateTimeFormat);
-                    Command_new.Parameters["fromtime"].Value = objFromTime;
+                    Command_new.Parameters["fromtime"].Value = objFromTime.TimeOfDay;
                 }
                 else
                 {
                     // An unused bound is sent with a null value.
-                    Command_new.Parameters["fromtime"].Value = null;
+                    Command_new.Parameters["fromtime"].Value = DBNull.Value;
                 }
 
                 Command_new.Parameters.Add(new NpgsqlParameter("totime", NpgsqlTypes.NpgsqlDbType.Time));
@@ -2377,17 +2376,17 @@ namespace de.obtatra.groupchat.gcconfig
                 if (strToTime != null)
                 {
                     DateTime objToTime = DateTime.Parse(strToTime, objDateTimeFormat);
-                    Command_new.Parameters["totime"].Value = objToTime;
+                    Command_new.Parameters["totime"].Value = objToTime.TimeOfDay;
                 }
                 else
                 {
                     // An unused bound is sent with a null value.
-                    Command_new.Parameters["totime"].Value = null;
+                    Command_new.Parameters["totime"].Value = DBNull.Value;
                 }
 
                 Command_new.Parameters.Add(new NpgsqlParameter("strjidornick", NpgsqlTypes.NpgsqlDbType.Varchar));
                 // The same jid or nick filter as for the rows query.
-                Command_new.Parameters["strjidornick"].Value = strForJidOrNick;
+                Command_new.Parameters["strjidornick"].Value = (object)strForJidOrNick ?? DBNull.Value;
 
                 Command_new.Parameters.Add(new NpgsqlParameter("inbooljid", NpgsqlTypes.NpgsqlDbType.Integer));
                 // The same flag as for the rows query.
@@ -2395,11 +2394,11 @@ namespace de.obtatra.groupchat.gcconfig
 
                 Command_new.Parameters.Add(new NpgsqlParameter("strroomname", NpgsqlTypes.NpgsqlDbType.Varchar));
                 // The same room filter.
-                Command_new.Parameters["strroomname"].Value = strroomname;
+                Command_new.Parameters["strroomname"].Value = (object)strroomname ?? DBNull.Value;
 
                 Command_new.Parameters.Add(new NpgsqlParameter("strbodycontent", NpgsqlTypes.NpgsqlDbType.Varchar));
                 // The same body filter.
-                Command_new.Parameters["strbodycontent"].Value = strbodycontent;
+                Command_new.Parameters["strbodycontent"].Value = (object)strbodycontent ?? DBNull.Value;
 
                 // This replaces the empty DataSet created at the top, so the count table becomes
                 // Tables[0].
@@ -2572,7 +2571,7 @@ namespace de.obtatra.groupchat.gcconfig
                 else
                 {
                     // An unused bound is sent with a null value.
-                    Command.Parameters["fromdate"].Value = null;
+                    Command.Parameters["fromdate"].Value = DBNull.Value;
                 }
 
                 Command.Parameters.Add(new NpgsqlParameter("todate", NpgsqlTypes.NpgsqlDbType.Date));
@@ -2585,20 +2584,20 @@ namespace de.obtatra.groupchat.gcconfig
                 else
                 {
                     // An unused bound is sent with a null value.
-                    Command.Parameters["todate"].Value = null;
+                    Command.Parameters["todate"].Value = DBNull.Value;
                 }
 
                 Command.Parameters.Add(new NpgsqlParameter("fromtime", NpgsqlTypes.NpgsqlDbType.Time));
                 if (strFromTime != null)
                 {
-                    // The parsed time gets the current date, which the Time parameter ignores.
+                    // The parsed time gets the current date; only its time of day is sent.
                     DateTime objFromTime = DateTime.Parse(strFromTime, objDateTimeFormat);
-                    Command.Parameters["fromtime"].Value = objFromTime;
+                    Command.Parameters["fromtime"].Value = objFromTime.TimeOfDay;
                 }
                 else
                 {
                     // An unused bound is sent with a null value.
-                    Command.Parameters["fromtime"].Value = null;
+                    Command.Parameters["fromtime"].Value = DBNull.Value;
                 }
 
                 Command.Parameters.Add(new NpgsqlParameter("totime", NpgsqlTypes.NpgsqlDbType.Time));
@@ -2606,17 +2605,17 @@ namespace de.obtatra.groupchat.gcconfig
                 {
                     // Parsed the same way as the lower time.
                     DateTime objToTime = DateTime.Parse(strToTime, objDateTimeFormat);
-                    Command.Parameters["totime"].Value = objToTime;
+                    Command.Parameters["totime"].Value = objToTime.TimeOfDay;
                 }
                 else
                 {
                     // An unused bound is sent with a null value.
-                    Command.Parameters["totime"].Value = null;
+                    Command.Parameters["totime"].Value = DBNull.Value;
                 }
 
                 Command.Parameters.Add(new NpgsqlParameter("strjidornick", NpgsqlTypes.NpgsqlDbType.Varchar));
                 // Null when no jid or nick filter is used.
-                Command.Parameters["strjidornick"].Value = strForJidOrNick;
+                Command.Parameters["strjidornick"].Value = (object)strForJidOrNick ?? DBNull.Value;
 
                 Command.Parameters.Add(new NpgsqlParameter("inbooljid", NpgsqlTypes.NpgsqlDbType.Integer));
                 // 1 or 0 only when a filter text is present, otherwise 0.
@@ -2624,11 +2623,11 @@ namespace de.obtatra.groupchat.gcconfig
 
                 Command.Parameters.Add(new NpgsqlParameter("strroomname", NpgsqlTypes.NpgsqlDbType.Varchar));
                 // Null when all rooms are wanted.
-                Command.Parameters["strroomname"].Value = strroomname;
+                Command.Parameters["strroomname"].Value = (object)strroomname ?? DBNull.Value;
 
                 Command.Parameters.Add(new NpgsqlParameter("strbodycontent", NpgsqlTypes.NpgsqlDbType.Varchar));
                 // Null when any message text is wanted.
-                Command.Parameters["strbodycontent"].Value = strbodycontent;
+                Command.Parameters["strbodycontent"].Value = (object)strbodycontent ?? DBNull.Value;
 
                 // Every matching row is loaded into memory at once.
                 objReturnValue = execSqlSelect(Command);
