@@ -53,7 +53,7 @@ namespace GroupChat.Tests
 		}
 
 		/// <summary>Starts GroupChat Server as the README does, with its own registry folder.</summary>
-		public static Process StartServer(string registry)
+		public static Process StartServer(string registry, string eventLog = null)
 		{
 			var psi = new ProcessStartInfo("mono", "ServerLib.exe")
 			{
@@ -61,6 +61,8 @@ namespace GroupChat.Tests
 				UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true
 			};
 			psi.EnvironmentVariables["MONO_REGISTRY_PATH"] = registry;
+			if (eventLog != null)
+				psi.EnvironmentVariables["MONO_EVENTLOG_TYPE"] = "local:" + eventLog;
 			return Process.Start(psi);
 		}
 

@@ -8,7 +8,7 @@ using System.Runtime.Remoting.Channels.Http;
 using System.Runtime.Remoting.Channels.Tcp;
 
 using de.obtatra.groupchat.gcconfig;
-using de.obtatra.groupchat.adminclientlib;
+using de.obtatra.groupchat.server;
 
 namespace de.obtatra.groupchat.client
 {

@@ -749,6 +749,26 @@ namespace de.obtatra.groupchat.server
       }
 		}
     
+		// Host, mit dem der Server gestartet wurde
+		public string getJabberServerHost()
+		{
+			if (checkAuth() != 0)
+			{
+				throw new GroupChatException(sErrAuth, cRoot);
+			}
+
+      try
+      {
+        return Config.JabberServerHostIP;
+      }
+      catch (Exception E)
+      {
+        WriteError.writeError(cErr, "", E.Message, WriteError.Delivery.EventLog);
+        GroupChatException E1 = new GroupChatException(E.Message, cRoot);
+        throw E1;
+      }
+		}
+    
 		// (Serverweite) JID-Domaene lesen
 		public string getJidDomain()
 		{
