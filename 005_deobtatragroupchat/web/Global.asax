@@ -1,0 +1,1 @@
+<%@ Application Inherits="de.obtatra.groupchat.Global" %>
