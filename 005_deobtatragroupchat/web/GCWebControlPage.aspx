@@ -118,7 +118,7 @@
 <div id="divChatLog" runat="server">
 <table id="ViewChatLog" runat="server">
 <tr><td><asp:Label id="lblLogResultsPerPage" runat="server" /></td><td><asp:TextBox id="txtLogResultsPerPage" runat="server" Text="20" />
-<asp:RangeValidator id="RangeValidator1" runat="server" ControlToValidate="txtLogResultsPerPage" Type="Integer" MinimumValue="1" MaximumValue="1000" EnableClientScript="false" Display="Dynamic">*</asp:RangeValidator></td></tr>
+<asp:RangeValidator id="RangeValidator1" runat="server" ControlToValidate="txtLogResultsPerPage" Type="Integer" MinimumValue="1" MaximumValue="99" EnableClientScript="false" Display="Dynamic">*</asp:RangeValidator></td></tr>
 <tr><td><asp:Label id="lblLogResultsStartingFrom" runat="server" /></td><td><asp:TextBox id="txtLogResultsStartingFrom" runat="server" Text="0" /></td></tr>
 <tr><td><asp:Label id="lblLogUserID" runat="server" /></td><td><asp:TextBox id="txtLogUserID" runat="server" /></td></tr>
 <tr><td><asp:Label id="lblIsJid" runat="server" /></td><td><asp:RadioButtonList id="radIsJid" runat="server" RepeatDirection="Horizontal">
