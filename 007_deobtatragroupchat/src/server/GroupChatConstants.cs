@@ -16,7 +16,6 @@ namespace de.obtatra.groupchat.server
 		public const string RemotingURIConstString = "GroupChatServer.rem";
 		public const string JabberDBConString = "strjabberdbconstring";
 		public const string JabberPortConString = "strjabberport";
-		public const string RegBranch = @"Software\GroupChat_Server";
 
 		// exception serialization
 		public const string undefinedConstString = "undefined";

@@ -8,6 +8,7 @@ namespace de.obtatra.groupchat.server
 	using Microsoft.Win32;
 	using de.obtatra.groupchat.gcconfig;
 	using de.obtatra.groupchat.socketserver;
+	using de.obtatra.sharedcommon;
 
 	/// <summary>
 	/// Start of GroupChat Server: settings from HKLM\Software\GroupChat_Server, Config from the
@@ -18,7 +19,7 @@ namespace de.obtatra.groupchat.server
 		public static void Main()
 		{
 			Hashtable hshServiceSettings = new Hashtable();
-			RegistryKey key = Registry.LocalMachine.OpenSubKey(GroupChatConstants.RegBranch);
+			RegistryKey key = Registry.LocalMachine.OpenSubKey(ConstManager.gcAdminBaseRegKey + @"\" + new XMLConfig().getRegBranch());
 			foreach (string strName in key.GetValueNames())
 			{
 				hshServiceSettings[strName] = key.GetValue(strName).ToString();
