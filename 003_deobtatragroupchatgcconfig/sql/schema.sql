@@ -284,3 +284,211 @@ CREATE FUNCTION gc_get_chat_log_count("in_Number" int, "in_Position" int, fromda
 		CASE WHEN "in_Number" > 0 THEN ((count(*) + "in_Number" - 1) / "in_Number")::int ELSE 0 END
 	FROM gc_chat_log_filter(fromdate, todate, fromtime, totime, strjidornick, inbooljid, strroomname, strbodycontent);
 $$ LANGUAGE sql;
+
+-- ==== the socket server (DBConnection) ====
+
+CREATE TABLE schema_version (
+	version varchar(20) NOT NULL,
+	installed timestamp NOT NULL DEFAULT localtimestamp
+);
+INSERT INTO schema_version (version) VALUES ('1.0');
+
+-- messages and presences kept for a user who is offline
+CREATE TABLE offline_messages (
+	id serial PRIMARY KEY,
+	fromjid varchar(255),
+	tojid varchar(255),
+	message text,
+	created timestamp NOT NULL DEFAULT localtimestamp
+);
+
+CREATE TABLE offline_presences (
+	id serial PRIMARY KEY,
+	fromjid varchar(255),
+	tojid varchar(255),
+	type varchar(50)
+);
+
+CREATE TABLE detection_results (
+	jid varchar(255),
+	detectionjid varchar(255),
+	results text,
+	PRIMARY KEY (jid, detectionjid)
+);
+
+-- rooms bridged to a Twitter account, with the id of the last reply handled
+CREATE TABLE twitter_rooms (
+	room varchar(255) PRIMARY KEY,
+	account varchar(255),
+	password varchar(255),
+	lastreply varchar(50)
+);
+
+CREATE TABLE rtmp_servers (
+	server varchar(255),
+	port int,
+	appname varchar(255)
+);
+
+-- the password a scope (nickname) was last given for the video server
+CREATE TABLE rtmp_scopes (
+	nickname varchar(255) PRIMARY KEY,
+	password varchar(255)
+);
+
+-- who gets the presences of in_strFromJID: everyone else (shared roster) or those who have
+-- the user in their contact list (personal roster)
+CREATE FUNCTION ss_get_presence_message_users("in_strFromJID" varchar) RETURNS TABLE (jid varchar) AS $$
+	SELECT jid FROM users WHERE jid <> "in_strFromJID" AND guest = 0 ORDER BY jid;
+$$ LANGUAGE sql;
+
+CREATE FUNCTION ss_get_presence_message_users_p("in_strFromJID" varchar) RETURNS TABLE (jid varchar) AS $$
+	SELECT jid FROM contactlist WHERE contactjid = "in_strFromJID" ORDER BY jid;
+$$ LANGUAGE sql;
+
+-- what a login check needs: jid, password, guest and operator flags
+CREATE FUNCTION ss_get_plain_auth_data("in_strFromJID" varchar) RETURNS TABLE (jid varchar, password varchar, guest int, operator int) AS $$
+	SELECT jid, password, guest, operator FROM users WHERE jid = "in_strFromJID";
+$$ LANGUAGE sql;
+
+-- zero-knowledge login: jid and password, from which the server derives the hash it checks
+CREATE FUNCTION ss_get_zero_knowledge_data("in_strFromJID" varchar) RETURNS TABLE (jid varchar, password varchar) AS $$
+	SELECT jid, password FROM users WHERE jid = "in_strFromJID";
+$$ LANGUAGE sql;
+
+-- roster: jid, nick, group name, group, subscription, pending, ask
+CREATE FUNCTION ss_get_roster_data("in_strFromJID" varchar) RETURNS TABLE (jid varchar, nick text, groupname varchar,
+	grp varchar, subscription varchar, pending int, ask varchar) AS $$
+	SELECT jid, split_part(jid, '@', 1), NULL::varchar, NULL::varchar, 'both'::varchar, 0, NULL::varchar
+	FROM users WHERE jid <> "in_strFromJID" AND guest = 0 ORDER BY jid;
+$$ LANGUAGE sql;
+
+CREATE FUNCTION ss_get_roster_data_p("in_strFromJID" varchar) RETURNS TABLE (jid varchar, nick text, groupname varchar,
+	grp varchar, subscription varchar, pending int, ask varchar) AS $$
+	SELECT contactjid, split_part(contactjid, '@', 1), groupname, groupname, subscription, pending, ask
+	FROM contactlist WHERE jid = "in_strFromJID" ORDER BY contactjid;
+$$ LANGUAGE sql;
+
+-- one user as a roster item: jid, nick, status, avatar, mime type
+CREATE FUNCTION ss_get_roster_item_data("in_strFromJID" varchar) RETURNS TABLE (jid varchar, nick text, status int,
+	avatar varchar, mimetype int) AS $$
+	SELECT jid, split_part(jid, '@', 1), status, avatar, mimetype FROM users WHERE jid = "in_strFromJID";
+$$ LANGUAGE sql;
+
+-- the avatar whose hash (md5 of the jid) or jid is given
+CREATE FUNCTION ss_get_avatar_from_hash("in_strHash" varchar) RETURNS TABLE (avatar varchar, mimetype int) AS $$
+	SELECT avatar, mimetype FROM users WHERE md5(jid) = "in_strHash" OR jid = "in_strHash";
+$$ LANGUAGE sql;
+
+CREATE FUNCTION ss_create_guest("in_strRoomName" varchar) RETURNS void AS $$
+	INSERT INTO users (jid, guest) VALUES ("in_strRoomName", 1);
+$$ LANGUAGE sql;
+
+CREATE FUNCTION ss_delete_guest("in_strRoomName" varchar) RETURNS void AS $$
+	DELETE FROM users WHERE jid = "in_strRoomName" AND guest = 1;
+$$ LANGUAGE sql;
+
+CREATE FUNCTION ss_delete_all_guests() RETURNS void AS $$
+	DELETE FROM users WHERE guest = 1;
+$$ LANGUAGE sql;
+
+-- presence data (jid, status) of the users the sender sees
+CREATE FUNCTION ss_get_presence_data("in_strFromJID" varchar) RETURNS TABLE (jid varchar, status int) AS $$
+	SELECT jid, status FROM users WHERE jid <> "in_strFromJID" AND guest = 0 ORDER BY jid;
+$$ LANGUAGE sql;
+
+CREATE FUNCTION ss_get_presence_data_p("in_strFromJID" varchar) RETURNS TABLE (jid varchar, status int) AS $$
+	SELECT c.contactjid, coalesce(u.status, 0) FROM contactlist c LEFT JOIN users u ON u.jid = c.contactjid
+	WHERE c.jid = "in_strFromJID" ORDER BY c.contactjid;
+$$ LANGUAGE sql;
+
+CREATE FUNCTION ss_is_operator("in_strJID" varchar) RETURNS int AS $$
+	SELECT count(*)::int FROM users WHERE jid = "in_strJID" AND operator = 1;
+$$ LANGUAGE sql;
+
+CREATE FUNCTION ss_is_guest("in_strJID" varchar) RETURNS int AS $$
+	SELECT count(*)::int FROM users WHERE jid = "in_strJID" AND guest = 1;
+$$ LANGUAGE sql;
+
+-- contacts of another server (jid, subscription)
+CREATE FUNCTION ss_get_foreign_presence_data("in_strFromJID" varchar) RETURNS TABLE (jid varchar, subscription varchar) AS $$
+	SELECT contactjid, subscription FROM contactlist
+	WHERE jid = "in_strFromJID" AND split_part(contactjid, '@', 2) <> (SELECT value FROM configs WHERE name = 'serverName');
+$$ LANGUAGE sql;
+
+CREATE FUNCTION ss_get_stored_presence("in_strFromJID" varchar) RETURNS TABLE (fromjid varchar, type varchar) AS $$
+	SELECT fromjid, type FROM offline_presences WHERE tojid = "in_strFromJID" ORDER BY id;
+$$ LANGUAGE sql;
+
+CREATE FUNCTION ss_insert_presence("in_strFromJID" varchar, "in_strToJID" varchar, "in_strType" varchar) RETURNS void AS $$
+	INSERT INTO offline_presences (fromjid, tojid, type) VALUES ("in_strFromJID", "in_strToJID", "in_strType");
+$$ LANGUAGE sql;
+
+CREATE FUNCTION ss_delete_stored_presence("in_strFromJID" varchar) RETURNS void AS $$
+	DELETE FROM offline_presences WHERE tojid = "in_strFromJID";
+$$ LANGUAGE sql;
+
+CREATE FUNCTION ss_get_stored_message("in_strFromJID" varchar) RETURNS TABLE (fromjid varchar, tojid varchar, message text, created timestamp) AS $$
+	SELECT fromjid, tojid, message, created FROM offline_messages WHERE tojid = "in_strFromJID" ORDER BY id;
+$$ LANGUAGE sql;
+
+CREATE FUNCTION ss_insert_message("in_strFromJID" varchar, "in_strToJID" varchar, "in_strMessage" varchar) RETURNS void AS $$
+	INSERT INTO offline_messages (fromjid, tojid, message) VALUES ("in_strFromJID", "in_strToJID", "in_strMessage");
+$$ LANGUAGE sql;
+
+CREATE FUNCTION ss_delete_stored_message("in_strFromJID" varchar) RETURNS void AS $$
+	DELETE FROM offline_messages WHERE tojid = "in_strFromJID";
+$$ LANGUAGE sql;
+
+CREATE FUNCTION ss_set_detection_results("in_strJID" varchar, "in_strDetectionJID" varchar, "in_txtDetectionResults" text) RETURNS void AS $$
+	INSERT INTO detection_results (jid, detectionjid, results) VALUES ("in_strJID", "in_strDetectionJID", "in_txtDetectionResults")
+	ON CONFLICT (jid, detectionjid) DO UPDATE SET results = EXCLUDED.results;
+$$ LANGUAGE sql;
+
+CREATE FUNCTION ss_get_detection_results("in_strJID" varchar) RETURNS TABLE (detectionjid varchar, results text) AS $$
+	SELECT detectionjid, results FROM detection_results WHERE jid = "in_strJID" ORDER BY detectionjid;
+$$ LANGUAGE sql;
+
+CREATE FUNCTION ss_delete_detection_results("in_strJID" varchar) RETURNS void AS $$
+	DELETE FROM detection_results WHERE jid = "in_strJID";
+$$ LANGUAGE sql;
+
+CREATE FUNCTION ss_get_operators_online() RETURNS TABLE (jid varchar) AS $$
+	SELECT jid FROM users WHERE operator = 1 AND status = 1 ORDER BY jid;
+$$ LANGUAGE sql;
+
+-- in_intStatus: 0 offline, 1 online
+CREATE FUNCTION ss_update_user_status("in_strFromJID" varchar, "in_intStatus" int) RETURNS void AS $$
+	UPDATE users SET status = "in_intStatus" WHERE jid = "in_strFromJID";
+$$ LANGUAGE sql;
+
+CREATE FUNCTION ss_update_user_status_all("in_intStatus" int) RETURNS void AS $$
+	UPDATE users SET status = "in_intStatus";
+$$ LANGUAGE sql;
+
+CREATE FUNCTION ss_add_contact_list("in_strJID" varchar, "in_strContactJID" varchar, "in_strGroupName" varchar) RETURNS void AS $$
+	INSERT INTO contactlist (jid, contactjid, groupname) VALUES ("in_strJID", "in_strContactJID", "in_strGroupName")
+	ON CONFLICT (jid, contactjid) DO UPDATE SET groupname = EXCLUDED.groupname;
+$$ LANGUAGE sql;
+
+CREATE FUNCTION ss_delete_contact_list("in_strFromJID" varchar, "in_strContactJID" varchar) RETURNS void AS $$
+	DELETE FROM contactlist WHERE jid = "in_strFromJID" AND contactjid = "in_strContactJID";
+$$ LANGUAGE sql;
+
+-- each Twitter room: room, account, password, last reply
+CREATE FUNCTION ss_get_rooms_2_twitter() RETURNS TABLE (room varchar, account varchar, password varchar, lastreply varchar) AS $$
+	SELECT room, account, password, lastreply FROM twitter_rooms ORDER BY room;
+$$ LANGUAGE sql;
+
+CREATE FUNCTION ss_update_last_reply("in_strRoomName" varchar, "in_strLastReply" varchar) RETURNS void AS $$
+	UPDATE twitter_rooms SET lastreply = "in_strLastReply" WHERE room = "in_strRoomName";
+$$ LANGUAGE sql;
+
+-- stores the scope password of a nickname and answers server, port, application name and that
+-- password; the server columns are NULL when no video server is set up
+CREATE FUNCTION ss_get_rtmp_server("in_strNickname" varchar, "in_strPassword" varchar)
+	RETURNS TABLE (server varchar, port int, appname varchar, scopepw varchar) AS $$
+	INSERT INTO rtmp_scopes (nickname, password) VALUES ("in_strNickname", "in_strPassword")
+	ON CONFLICT (nickname) DO UPDATE SET password = EXCLUDED.password;
+	SELECT s.server, s.port, s.appname, "in_strPassword" FROM (SELECT 1) one LEFT JOIN (SELECT * FROM rtmp_servers LIMIT 1) s ON true;
+$$ LANGUAGE sql;

@@ -1271,9 +1271,8 @@ namespace de.obtatra.groupchat.socketserver.database
 				cmdSQL.Parameters.Add(new NpgsqlParameter(Strings.getParamNickname(), NpgsqlDbType.Varchar));
                 cmdSQL.Parameters[Strings.getParamNickname()].Value = strScoope;
                 cmdSQL.Parameters.Add(new NpgsqlParameter(Strings.getParamPassword(), NpgsqlDbType.Varchar));
-                // The builder object itself is assigned as the parameter value, with no ToString
-                // call here.
-                cmdSQL.Parameters[Strings.getParamPassword()].Value = randomStr;
+                // The builder's text is sent as the scope password.
+                cmdSQL.Parameters[Strings.getParamPassword()].Value = randomStr.ToString();
 				DataSet ds = new DataSet();
 				NpgsqlDataAdapter oda = new NpgsqlDataAdapter(cmdSQL);
 				oda.Fill(ds);
