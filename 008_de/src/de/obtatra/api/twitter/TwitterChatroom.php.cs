@@ -269,7 +269,9 @@ namespace de.obtatra.api.twitter
             }
 
 
-            _objTimer.Enabled = true;
+            // A fallback pause started above re-enables the timer itself when it ends.
+            if (_objFallbackTimer == null || !_objFallbackTimer.Enabled)
+                _objTimer.Enabled = true;
         }
 
         private void elapsedFullSync(object source, ElapsedEventArgs e)
