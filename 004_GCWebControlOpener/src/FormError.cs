@@ -4,6 +4,7 @@ using System.Collections;
 using System.ComponentModel;
 using System.Windows.Forms;
 using de.obtatra.groupchat;
+using de.obtatra.groupchat.socketserver;
 
 namespace GCWebControlOpener
 {

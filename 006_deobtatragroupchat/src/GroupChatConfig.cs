@@ -1143,7 +1143,7 @@ namespace de.obtatra.groupchat
 
 				string strWebControlVirtualPath=(string)key2.GetValue("strVirtualPath");
 				
-				LangKey=(string)key2.GetValue("Langkey");
+				LangKey=(string)key2.GetValue("LangKey");
 
 				key1.Close();
 				key2.Close();
@@ -1507,7 +1507,7 @@ namespace de.obtatra.groupchat
 						{
 							return false;
 						}
-						key2.SetValue("strjabberdbconstring", "Server=127.0.0.1;Port="+textBoxDBPort.Text.ToString()+";User Id=postgres;Password=YOUR_DB_PASSWORD;Database=groupchat;Encoding=UNICODE;Pooling=true");
+						key2.SetValue("strjabberdbconstring", "Server=127.0.0.1;Port="+textBoxDBPort.Text.ToString()+";User Id=postgres;Password=YOUR_DB_PASSWORD;Database=groupchat;Pooling=true");
 						key1.Close();
 						key2.Close();
 						// Remembering the written value stops a second Apply with the same port
