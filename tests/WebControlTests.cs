@@ -26,6 +26,7 @@ namespace GroupChat.Tests
 			web = Process.Start(psi);
 			Assert.True(TestEnv.WaitForPort(18087, 30));
 			Assert.True(TestEnv.WaitForPort(18080, 30));
+			Assert.True(TestEnv.WaitForPort(19000, 30));
 		}
 
 		public void Dispose()
