@@ -50,7 +50,7 @@ namespace GroupChat.Tests
 				string mention = TestEnv.Psql("SELECT lastreply FROM twitter_rooms WHERE room = 'lobby'");
 				Assert.Contains("\"id_str\": \"" + mention + "\", \"text\": \"@gcbot hello room\"", Api("gcbot", "statuses/mentions.json"));
 			}
-			finally { stub.Kill(); }
+			finally { stub.Kill(); stub.WaitForExit(); }
 		}
 
 		[Fact]
@@ -58,6 +58,7 @@ namespace GroupChat.Tests
 		{
 			// a service that closes every connection: each call fails
 			var listener = new TcpListener(IPAddress.Loopback, 18095);
+			listener.Server.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
 			listener.Start();
 			int connections = 0;
 			var accept = new Thread(() => { try { while (true) { listener.AcceptTcpClient().Close(); Interlocked.Increment(ref connections); } } catch (SocketException) { } });

@@ -11,5 +11,5 @@ ln -s "$app" "$run/GCWebControl"
 sed "s|CASSINIPORT|$port|; s|WWW|$run|; s|FCGIPORT|$fcgi|" "$app/nginx.conf" > "$run/nginx.conf"
 fastcgi-mono-server4 /applications=/GCWebControl:"$app" /socket=tcp:127.0.0.1:$fcgi &
 nginx -c "$run/nginx.conf" &
-trap 'kill $(jobs -p) 2>/dev/null' EXIT INT TERM
+trap 'kill $(jobs -p) 2>/dev/null; wait' EXIT INT TERM
 wait
