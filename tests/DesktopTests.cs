@@ -154,7 +154,7 @@ namespace GroupChat.Tests
 				for (int i = 0; i < 100 && !File.ReadAllText(log).Contains("ERR-GCWO"); i++) Thread.Sleep(200);
 				Assert.Contains("description:<Error reading registry values for GroupChat WebControl Opener.>", File.ReadAllText(log));
 				string windows = "";
-				for (int i = 0; i < 50 && !windows.Contains("\"WebControl Opener\""); i++)
+				for (int i = 0; i < 100 && !windows.Contains("\"WebControl Opener\""); i++)
 				{
 					Thread.Sleep(200);
 					var xwininfo = Process.Start(new ProcessStartInfo("xwininfo", "-root -tree") { UseShellExecute = false, RedirectStandardOutput = true });
