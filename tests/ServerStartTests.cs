@@ -20,6 +20,15 @@ namespace GroupChat.Tests
 		}
 
 		[Fact]
+		public void ServerWithARemotingPasswordListensOnTcpPort()
+		{
+			string reg = TestEnv.MakeRegistry(">8085<", ">18088<", "</values>", "<value name=\"strremotingpassword\" type=\"string\">pw</value></values>");
+			Process server = TestEnv.StartServer(reg);
+			try { Assert.True(TestEnv.WaitForPort(18088, 30), "the server does not listen on strtcpport"); }
+			finally { server.Kill(); }
+		}
+
+		[Fact]
 		public void ServerStopsWhenTheDatabaseCannotBeReached()
 		{
 			string reg = TestEnv.MakeRegistry("Port=5432", "Port=1");

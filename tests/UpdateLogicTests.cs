@@ -33,6 +33,8 @@ namespace GroupChat.Tests
 
 				logic.doOnlineUpdate(dir, "http://127.0.0.1:8090/");
 				Assert.Equal(registered, File.ReadAllText(dir + "GroupChat.xml"));
+				var ls = Process.Start(new ProcessStartInfo("ls", "-l /proc/" + Process.GetCurrentProcess().Id + "/fd") { UseShellExecute = false, RedirectStandardOutput = true });
+				Assert.DoesNotContain(dir + "GroupChat.xml", ls.StandardOutput.ReadToEnd());
 			}
 			finally { Process.Start("kill", feed.Id.ToString()).WaitForExit(); }
 		}
@@ -47,7 +49,7 @@ namespace GroupChat.Tests
 		}
 
 		[Fact]
-		public void ModuleNameThatIsNotAPlainFileNameIsRefused()
+		public void ModuleThatIsNotAPlainFileNameOrCannotBeDownloadedIsNotRegistered()
 		{
 			string dir = InstallDir();
 			string feedDir = Path.Combine(Path.GetTempPath(), "gcfeed-" + Guid.NewGuid().ToString("N"));
@@ -62,6 +64,10 @@ namespace GroupChat.Tests
 				new UpdateLogic().doOnlineUpdate(dir, "http://127.0.0.1:8091/");
 				Assert.Equal(before, File.ReadAllText(dir + "GroupChat.xml"));
 				Assert.False(File.Exists(Path.Combine(Path.GetTempPath(), "evil.dll")));
+
+				File.WriteAllText(Path.Combine(feedDir, "update.xml"), File.ReadAllText(Path.Combine(feedDir, "update.xml")).Replace("../evil.dll", "missing.dll"));
+				new UpdateLogic().doOnlineUpdate(dir, "http://127.0.0.1:8091/");
+				Assert.Equal(before, File.ReadAllText(dir + "GroupChat.xml"));
 			}
 			finally { feed.Kill(); }
 		}

@@ -190,6 +190,8 @@ namespace de.obtatra.groupchat.server
 						{
 							if (evalString == aktDll)
 							{
+								xmlReader.Close();
+								reader.Close();
 								return false;
 							}
 							XmlParseErrorValve = 0;
@@ -323,6 +325,8 @@ namespace de.obtatra.groupchat.server
 					WriteError.writeError(GroupChatConstants.mainClassName_,GroupChatConstants.doOnlineUpdateMethod_
 						+ GroupChatConstants.updateAndLoadNewDll + i_name + GroupChatConstants.metodEndeSign,
 						e.Message,WriteError.Delivery.both);
+					// a module that is not there is not registered
+					return;
 				}
 
 				// rewrite xml
