@@ -49,6 +49,8 @@ namespace GroupChat.Tests
 			Assert.Equal("0", admin.getRoom("lobby")[1]);
 			Assert.Equal("", db.getRoomSalutation("lobby"));
 			Assert.Null(db.getRoomSalutation("no such room"));
+			// a DBConfig uses the connection string it is given
+			Assert.ThrowsAny<Exception>(() => new DBConfig(TestEnv.DBConString.Replace("Port=5432", "Port=1")).makeDBTestConnect());
 
 			admin.deleteRoom("lobby");
 			Assert.Empty(admin.getRoomList());

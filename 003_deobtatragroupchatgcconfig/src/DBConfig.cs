@@ -29,14 +29,13 @@ namespace de.obtatra.groupchat.gcconfig
         public DBConfig(string strDBConString)
         {
 
-            // The strStrDBConString argument is not read here; the connection string always comes
-            // from Config.DBConnectionString, and the connectionString property can replace it
-            // afterwards while the connection is closed.
+            // The connectionString property can replace the given connection string afterwards
+            // while the connection is closed.
             m_objNpgsqlConnection = null;
             // This one connection is shared by every method. Each public method opens it and
             // closes it again in its finally block, so calls on one instance must not overlap:
             // Open on a connection that is already open throws.
-            m_objNpgsqlConnection = new NpgsqlConnection(Config.DBConnectionString);
+            m_objNpgsqlConnection = new NpgsqlConnection(strDBConString);
             
 
         }

@@ -58,17 +58,15 @@ namespace de.obtatra.groupchat.gcconfig
 		{
 			lock(arrModerator){
 				arrModerator.Remove(strValue);
+				// Resets the rotation so that nextModerator cannot point past the shortened list.
+				nextModerator = 0;
 			}
-			// Resets the rotation so that nextModerator cannot point past the shortened list.
-			nextModerator = 0;
 		}
 
 		public void addModerator(string strValue)
 		{
-			// The Contains check runs outside the lock, so two callers adding the same name at the
-			// same moment can both pass it.
-			if (!arrModerator.Contains(strValue)){
-				lock(arrModerator){
+			lock(arrModerator){
+				if (!arrModerator.Contains(strValue)){
 					arrModerator.Add(strValue);
 				}
 			}
@@ -95,8 +93,8 @@ namespace de.obtatra.groupchat.gcconfig
 
 		public void addVIP(string strValue)
 		{
-			if (!arrVIP.Contains(strValue)){
-				lock(arrVIP){
+			lock(arrVIP){
+				if (!arrVIP.Contains(strValue)){
 					arrVIP.Add(strValue);
 				}
 			}
@@ -116,25 +114,27 @@ namespace de.obtatra.groupchat.gcconfig
 
 		public string getNextModerator()
 		{
-			int cnt = arrModerator.Count;
+			lock(arrModerator){
+				int cnt = arrModerator.Count;
 
-			// With no moderators, returns "" rather than indexing an empty list.
-			if (cnt==0)	return "";
+				// With no moderators, returns "" rather than indexing an empty list.
+				if (cnt==0)	return "";
 
-			// Reads the slot at nextModerator before advancing it, so the first call after a reset
-			// or a removal returns index 0. Because a removal sets nextModerator to 0, the index
-			// normally stays below the count; a null entry yields "".
-			string item = arrModerator[nextModerator] != null ? arrModerator[nextModerator].ToString() : "" ; 
+				// Reads the slot at nextModerator before advancing it, so the first call after a reset
+				// or a removal returns index 0. A removal sets nextModerator to 0 under the same lock,
+				// so the index stays below the count; a null entry yields "".
+				string item = arrModerator[nextModerator] != null ? arrModerator[nextModerator].ToString() : "" ; 
 
-			// Round robin: with three moderators, successive calls return indices 0, 1, 2, 0, and
-			// so on.
-			if (nextModerator < cnt-1){
-				nextModerator += 1;
-			} else {
-				nextModerator = 0;
+				// Round robin: with three moderators, successive calls return indices 0, 1, 2, 0, and
+				// so on.
+				if (nextModerator < cnt-1){
+					nextModerator += 1;
+				} else {
+					nextModerator = 0;
+				}
+
+				return item;
 			}
-
-			return item;
 		}
 
 
