@@ -109,14 +109,30 @@ namespace GroupChat.Tests
 		[Fact]
 		public void ConfigWritesValidChangesAndRestartsTheServices()
 		{
-			Assert.Equal("The settings were saved and the services restarted.", Ok(Set("txtAdminPort", "18114") + Set("textBoxDBPort", "15433")
+			Assert.Equal("The settings were saved and the services restarted.", Ok(Set("txtAdminPort", "18114") + Set("textBoxDBPort", "15433") + Set("txtChatPort", "18115")
 				+ (form => Control<CheckBox>(form, "checkBoxautoUpdate").Checked = true) + (form => Control<RadioButton>(form, "radioweekly").Checked = true)));
-			Assert.Equal(new[] { "18114", "weekly", "no" }, new[] { Reg("strtcpport"), Reg("strupdatebutton"), Reg("MailAllErrors") });
+			Assert.Equal(new[] { "18114", "18115", "weekly", "no" }, new[] { Reg("strtcpport"), Reg("strjabberport"), Reg("strupdatebutton"), Reg("MailAllErrors") });
 			Assert.Contains("port = 15433", File.ReadAllText(PgConf));
 			var connection = new NpgsqlConnectionStringBuilder(Reg("strjabberdbconstring"));
 			Assert.Equal(15433, connection.Port);
 			Assert.Equal("groupchat", connection.Database);
 			Assert.DoesNotContain("Encoding", Reg("strjabberdbconstring"));
+		}
+
+		[Fact]
+		public void ConfigReportsWhatItCannotSave()
+		{
+			// postgresql.conf cannot be written: the error shows, nothing else is saved
+			string data = Path.GetDirectoryName(PgConf);
+			Directory.Move(data, data + ".moved");
+			try
+			{
+				string text = Ok(Set("txtAdminPort", "18116") + Set("textBoxDBPort", "15434"));
+				Assert.Contains("Could not find a part of the path", text);
+				Assert.DoesNotContain("saved", text);
+			}
+			finally { Directory.Move(data + ".moved", data); }
+			Assert.Equal("18111", Reg("strtcpport"));
 		}
 
 		static Process Opener(string registry, string workingDirectory)

@@ -547,8 +547,6 @@ namespace de.obtatra.groupchat
 
 			getRegStatus();
 
-			lblVersion.Text="GroupChat "+strMarketingVersion+"."+strMajorVersionNumber+"."+Convert.ToString(getMinorVersionNumber(strinstalldir,strLocalXmlName));
-			
 			setControllStatus();
 			
 			CultureInfo ci = null;
@@ -584,6 +582,8 @@ namespace de.obtatra.groupchat
 			strErrorVirtualPath=rm.GetString("strErrorVirtualPath");
 			strErrorVirtualPathsw=rm.GetString("strErrorVirtualPathsw");
 			strErrorPortBusy=rm.GetString("strErrorPortBusy");
+
+			lblVersion.Text="GroupChat "+strMarketingVersion+"."+strMajorVersionNumber+"."+Convert.ToString(getMinorVersionNumber(strinstalldir,strLocalXmlName));
 			
 			this.lblAdminPort.Text = rm.GetString("lblAdminPort");
 			this.lblChatPort.Text = rm.GetString("lblChatPort");
@@ -815,8 +815,7 @@ namespace de.obtatra.groupchat
 					}
 					catch
 					{
-						strErrorPortNoNumber = strErrorPortNoNumber.Replace("#PORT#", "Admin");
-						richTextBoxMessages.Text +=strErrorPortNoNumber;
+						richTextBoxMessages.Text += strErrorPortNoNumber.Replace("#PORT#", "Admin");
 						return false;
 					}
 					
@@ -825,22 +824,19 @@ namespace de.obtatra.groupchat
 					if(tempport>=65535)
 					{
 
-						strErrorPortInvalidNumber = strErrorPortInvalidNumber.Replace("#PORT#", "Admin");
-					 	richTextBoxMessages.Text += strErrorPortInvalidNumber;
+						richTextBoxMessages.Text += strErrorPortInvalidNumber.Replace("#PORT#", "Admin");
 						return false;
 					}
 					
 					if(tempport<=0)
 					{
-						strErrorPortZero = strErrorPortZero.Replace("#PORT#", "TCP");
-						richTextBoxMessages.Text += strErrorPortZero;
+						richTextBoxMessages.Text += strErrorPortZero.Replace("#PORT#", "TCP");
 						return false;
 					}
 
 					if(PortIsFree(tempport)==false)
 					{
-						strErrorPortBusy = strErrorPortBusy.Replace("#PORT#", tempport.ToString());
-						richTextBoxMessages.Text += strErrorPortBusy;
+						richTextBoxMessages.Text += strErrorPortBusy.Replace("#PORT#", tempport.ToString());
 						return false;
 
 					}
@@ -865,31 +861,27 @@ namespace de.obtatra.groupchat
 					}
 					catch
 					{
-						strErrorPortNoNumber = strErrorPortNoNumber.Replace("#PORT#", "WebControl");
-						richTextBoxMessages.Text += strErrorPortNoNumber;
+						richTextBoxMessages.Text += strErrorPortNoNumber.Replace("#PORT#", "WebControl");
 						return false;
 					}
 
 					if(tempport>=65535)
 					{
 
-						strErrorPortInvalidNumber = strErrorPortInvalidNumber.Replace("#PORT#", "WebControl");
-						richTextBoxMessages.Text += strErrorPortInvalidNumber;
+						richTextBoxMessages.Text += strErrorPortInvalidNumber.Replace("#PORT#", "WebControl");
 						return false;
 					}
 
 					if(tempport<=0)
 					{
-						strErrorPortZero = strErrorPortZero.Replace("#PORT#", "TCP");
-						richTextBoxMessages.Text += strErrorPortZero;
+						richTextBoxMessages.Text += strErrorPortZero.Replace("#PORT#", "TCP");
 						return false;
 					}
 
 					
 					if(PortIsFree(tempport)==false)
 					{
-						strErrorPortBusy = strErrorPortBusy.Replace("#PORT#", tempport.ToString());
-						richTextBoxMessages.Text += strErrorPortBusy;
+						richTextBoxMessages.Text += strErrorPortBusy.Replace("#PORT#", tempport.ToString());
 						return false;
 					}
 
@@ -909,30 +901,26 @@ namespace de.obtatra.groupchat
 					}
 					catch
 					{
-						strErrorPortNoNumber = strErrorPortNoNumber.Replace("#PORT#", "Chat");
-						richTextBoxMessages.Text += strErrorPortNoNumber;
+						richTextBoxMessages.Text += strErrorPortNoNumber.Replace("#PORT#", "Chat");
 						return false;
 					}
 			
 					if(tempport>=65535)
 					{
-						strErrorPortInvalidNumber = strErrorPortInvalidNumber.Replace("#PORT#", "Chat");
-						richTextBoxMessages.Text += strErrorPortInvalidNumber;
+						richTextBoxMessages.Text += strErrorPortInvalidNumber.Replace("#PORT#", "Chat");
 						return false;
 					}
 			
 					if(tempport<=0)
 					{
-						strErrorPortZero = strErrorPortZero.Replace("#PORT#", "TCP");
-						richTextBoxMessages.Text += strErrorPortZero;
+						richTextBoxMessages.Text += strErrorPortZero.Replace("#PORT#", "TCP");
 						return false;
 					}
 
 					
 					if(PortIsFree(tempport)==false)
 					{
-						strErrorPortBusy = strErrorPortBusy.Replace("#PORT#", tempport.ToString());
-						richTextBoxMessages.Text += strErrorPortBusy;
+						richTextBoxMessages.Text += strErrorPortBusy.Replace("#PORT#", tempport.ToString());
 						return false;
 					}
 				}
@@ -943,6 +931,8 @@ namespace de.obtatra.groupchat
 				{
 					return false;
 				}
+
+				key2.SetValue("strjabberport",chatport);
 
 
 				string virtualPath="/GCWebControl";
@@ -1069,8 +1059,8 @@ namespace de.obtatra.groupchat
 			}
 			finally
 			{
-				key1.Close();
-				key2.Close();
+				if(key1!=null) key1.Close();
+				if(key2!=null) key2.Close();
 				
 			}
 			return true;
@@ -1290,6 +1280,10 @@ namespace de.obtatra.groupchat
 			{
 				return true;
 			}
+			finally
+			{
+				tcpClient.Close();
+			}
 				
 		}
 		#endregion
@@ -1423,8 +1417,8 @@ namespace de.obtatra.groupchat
 		#region DatabasePortCommitTasks
 		/// <summary>
 		/// Checks a new database port and writes it into postgresql.conf and the stored connection
-		/// string. Returns false only on a failed check or a missing registry key, and btnOk_Click
-		/// then saves nothing else.
+		/// string. Returns false on a failed check, a missing registry key or a failed write, and
+		/// btnOk_Click then saves nothing else.
 		/// </summary>
 		private bool DatabasePortCommitTasks()
 		{
@@ -1444,22 +1438,19 @@ namespace de.obtatra.groupchat
 					}
 					catch
 					{
-						strErrorPortNoNumber = strErrorPortNoNumber.Replace("#PORT#", "DB");
-						richTextBoxMessages.Text += strErrorPortNoNumber;
+						richTextBoxMessages.Text += strErrorPortNoNumber.Replace("#PORT#", "DB");
 						return false;
 					}
 			
 					if(tempport>=65535)
 					{
-						strErrorPortInvalidNumber = strErrorPortInvalidNumber.Replace("#PORT#", "DB");
-						richTextBoxMessages.Text += strErrorPortInvalidNumber;
+						richTextBoxMessages.Text += strErrorPortInvalidNumber.Replace("#PORT#", "DB");
 						return false;
 					}
 			
 					if(tempport<=0)
 					{
-						strErrorPortZero = strErrorPortZero.Replace("#PORT#", "DB");
-						richTextBoxMessages.Text += strErrorPortZero;
+						richTextBoxMessages.Text += strErrorPortZero.Replace("#PORT#", "DB");
 						return false;
 					}
 
@@ -1472,8 +1463,7 @@ namespace de.obtatra.groupchat
 
 					if(PortIsFree(tempport)==false)
 					{
-						strErrorPortBusy = strErrorPortBusy.Replace("#PORT#", tempport.ToString());
-						richTextBoxMessages.Text += strErrorPortBusy;
+						richTextBoxMessages.Text += strErrorPortBusy.Replace("#PORT#", tempport.ToString());
 						return false;
 					}
 					
@@ -1514,9 +1504,10 @@ namespace de.obtatra.groupchat
 						// from rewriting the file.
 						DBPort = textBoxDBPort.Text.ToString();
 				    }
-				    catch
+				    catch (Exception ex)
 				    {
-					    
+						richTextBoxMessages.Text += ex.Message;
+						return false;
 				    }
 				    finally
 				    {
