@@ -53,7 +53,7 @@ namespace GroupChat.Tests
 				+ "<m:Username>Bob</m:Username><m:Password>PW</m:Password><m:Affiliation>member</m:Affiliation></objReq>";
 			string refused = Soap("addUser", request);
 			Assert.Contains(">false</Success>", refused);
-			Assert.Contains("An error occured in addUser(bob, pw, member) method. ### Exception: <", refused);
+			Assert.Contains("An error occured in addUser(bob, PW, member) method. ### Exception: <", refused);
 
 			server.Kill();
 			server.WaitForExit();
@@ -72,13 +72,21 @@ namespace GroupChat.Tests
 			page = PostBack(client, page, "", new NameValueCollection { { "ImageButtonRoomList.x", "1" }, { "ImageButtonRoomList.y", "1" } });
 			page = PostBack(client, page, "lbCreateRoom", new NameValueCollection());
 			NameValueCollection room = new NameValueCollection {
-				{ "txbRoomName", "bad name!" }, { "txbRoomDesc", "desc" }, { "txbMaxUser", "5" }, { "ddlRoomType", "2" }, { "radRoomEnabled", "true" } };
+				{ "txbRoomName", "bad name" }, { "txbRoomDesc", "desc" }, { "txbMaxUser", "5" }, { "ddlRoomType", "2" }, { "radRoomEnabled", "true" } };
 			Assert.Contains("Room name: up to 50 letters, digits, _ or - (no spaces or umlauts).", PostBack(client, page, "lbRoomChange", room));
+			// a valid room reaches the server, and its refusal is shown
+			room["txbRoomName"] = "lobby";
+			Assert.Contains(">lbRoomChange_Click(): <", PostBack(client, page, "lbRoomChange", room));
 
 			page = PostBack(client, page, "", new NameValueCollection { { "ImageButtonServerConfig2.x", "1" }, { "ImageButtonServerConfig2.y", "1" } });
-			Assert.Contains("Authentication timeout: a number of up to 4 digits.", PostBack(client, page, "lbtSaveConfig2", new NameValueCollection {
-				{ "txbJidDomain", "localhost" }, { "txbAuthTimeout", "abc" }, { "txbIdleTimeout", "5" }, { "txbMessageHistory", "5" },
-				{ "txbMessageTimeOut", "5" }, { "radAuthType", "Plain" } }));
+			NameValueCollection settings = new NameValueCollection {
+				{ "txbJidDomain", "localhost" }, { "txbAuthTimeout", "abc" }, { "txbIdleTimeout", "5" }, { "txbMessageHistory", "a5" },
+				{ "txbMessageTimeOut", "5" }, { "radAuthType", "Plain" } };
+			string rejected = PostBack(client, page, "lbtSaveConfig2", settings);
+			Assert.Contains("Authentication timeout: a number of up to 4 digits.", rejected);
+			Assert.Contains("Message history: a number.", rejected);
+			settings["txbAuthTimeout"] = settings["txbMessageHistory"] = "5";
+			Assert.Contains(">updateConfig(): ", PostBack(client, page, "lbtSaveConfig2", settings));
 
 			page = PostBack(client, page, "", new NameValueCollection { { "ImageButtonChatLog.x", "1" }, { "ImageButtonChatLog.y", "1" } });
 			Assert.Contains("Results per page: a number from 1 to 99.", PostBack(client, page, "lbtShowLog", new NameValueCollection {

@@ -62,11 +62,11 @@ namespace de.obtatra.groupchat
 			try
 			{
 				GroupChatClient objClient = new GroupChatClient(Global.strGCHost, Global.intGCAdminPort, ProtocolType.REMOTE_ADMIN_PROTOCOL);
-				objClient.addUser(objReq.Username.ToLower(), objReq.Password.ToLower(), objReq.Affiliation);
+				objClient.addUser(objReq.Username.ToLower(), objReq.Password, objReq.Affiliation);
 			}
 			catch(Exception ex)
 			{
-				objRes = new AddUserResponse(false, "An error occured in addUser(" + objReq.Username.ToLower() + ", " + objReq.Password.ToLower() + ", " + objReq.Affiliation + ") method. ### Exception: " + ex.Message);
+				objRes = new AddUserResponse(false, "An error occured in addUser(" + objReq.Username?.ToLower() + ", " + objReq.Password + ", " + objReq.Affiliation + ") method. ### Exception: " + ex.Message);
 			}
 			
 			return objRes;
@@ -85,7 +85,7 @@ namespace de.obtatra.groupchat
 			}
 			catch(Exception ex)
 			{
-				objRes = new RemoveUserResponse(false, "An error occured in removeUser(" + objReq.Username.ToLower() + ") method. ### Exception: " + ex.Message);
+				objRes = new RemoveUserResponse(false, "An error occured in removeUser(" + objReq.Username?.ToLower() + ") method. ### Exception: " + ex.Message);
 			}
 			
 			return objRes;
@@ -104,7 +104,7 @@ namespace de.obtatra.groupchat
 			}
 			catch(Exception ex)
 			{
-				objRes = new AddContactListRelationResponse(false, "An error occured in addContactListRelation(" + objReq.UserName1.ToLower() + ", " + objReq.UserName2.ToLower() + ") method. ### Exception: " + ex.Message);
+				objRes = new AddContactListRelationResponse(false, "An error occured in addContactListRelation(" + objReq.UserName1?.ToLower() + ", " + objReq.UserName2?.ToLower() + ") method. ### Exception: " + ex.Message);
 			}
 			
 			return objRes;
@@ -123,7 +123,7 @@ namespace de.obtatra.groupchat
 			}
 			catch(Exception ex)
 			{
-				objRes = new DeleteContactListRelationResponse(false, "An error occured in deleteContactListRelation(" + objReq.UserName1.ToLower() + ", " + objReq.UserName2.ToLower() + ") method. ### Exception: " + ex.Message);
+				objRes = new DeleteContactListRelationResponse(false, "An error occured in deleteContactListRelation(" + objReq.UserName1?.ToLower() + ", " + objReq.UserName2?.ToLower() + ") method. ### Exception: " + ex.Message);
 			}
 			
 			return objRes;
@@ -143,7 +143,7 @@ namespace de.obtatra.groupchat
 			}
 			catch(Exception ex)
 			{
-				objRes = new SetAvatarResponse(false, "An error occured in setAvatar(" + objReq.Username.ToLower() + ", " + objReq.AvatarUrl + ", " + objReq.MimeType.ToString() + ") method. ### Exception: " + ex.Message);
+				objRes = new SetAvatarResponse(false, "An error occured in setAvatar(" + objReq.Username?.ToLower() + ", " + objReq.AvatarUrl + ", " + objReq.MimeType.ToString() + ") method. ### Exception: " + ex.Message);
 			}
 			
 			return objRes;

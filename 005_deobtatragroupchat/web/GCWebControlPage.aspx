@@ -6,6 +6,7 @@
 <form id="Form1" method="post" runat="server">
 <div id="Div1" runat="server">
 <asp:ValidationSummary id="Validationsummary1" runat="server" />
+<asp:Label id="lblErrorLabel" runat="server" ForeColor="Red" EnableViewState="false" />
 <asp:LinkButton id="lbtBackToPage" runat="server" CausesValidation="false">&lt;&lt;</asp:LinkButton>
 
 <h2><asp:ImageButton id="ImageButtonRoomList" runat="server" ImageUrl="img/plus2.gif" CausesValidation="false" />
@@ -132,7 +133,6 @@
 </table>
 <asp:LinkButton id="lbtShowLog" runat="server" CausesValidation="false" OnClick="lbtShowLog_Click" />
 <asp:LinkButton id="bltExport" runat="server" CausesValidation="false" OnClick="bltExport_Click">Export</asp:LinkButton>
-<asp:Label id="lblErrorLabel" runat="server" ForeColor="Red" />
 <asp:DataGrid id="dgrLogResultsInfo" runat="server" AutoGenerateColumns="false">
 <Columns><asp:BoundColumn DataField="records" /><asp:BoundColumn DataField="pagesize" /><asp:BoundColumn DataField="startposition" /><asp:BoundColumn DataField="pages" /></Columns>
 </asp:DataGrid>

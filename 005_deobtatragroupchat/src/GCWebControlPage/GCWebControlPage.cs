@@ -539,7 +539,10 @@ namespace de.obtatra.groupchat.GCWebControlPage
 
 					//save JID Domain only if changed and there is no Validation Error
 					if (Session["JidDomain"].ToString() != txbJidDomain.Text )
+					{
 						obj.setJidDomain(txbJidDomain.Text);
+						Session["JidDomain"] = txbJidDomain.Text;
+					}
 
 					//save settings
 					obj.allowAuthFallback(cbxAuthFallback.Checked);
@@ -561,6 +564,10 @@ namespace de.obtatra.groupchat.GCWebControlPage
 			}
 			catch (Exception ex)
 			{
+				// shown to the admin; the caller then keeps the save from counting as done
+				lblErrorLabel.Text = "updateConfig(): " + ex.Message;
+				lblErrorLabel.Visible = true;
+				throw;
 			}
 		}
 
@@ -699,6 +706,8 @@ namespace de.obtatra.groupchat.GCWebControlPage
 			catch (Exception ex)
 			{
 				string messageEx = ex.Message;
+				lblErrorLabel.Text = "lbRoomChange_Click(): " + messageEx;
+				lblErrorLabel.Visible = true;
 			}
 		}
 
@@ -917,7 +926,7 @@ namespace de.obtatra.groupchat.GCWebControlPage
 			strArgsValue = strArgsValue.Trim();
 			txbRoomName.Text = strArgsValue;
 
-			Regex ereg = new Regex(@"^*[A-Za-z0-9_-]{1,50}$"); //Alles außer Umlaute und Leerzeichen
+			Regex ereg = new Regex(@"^[A-Za-z0-9_-]{1,50}$"); //Alles außer Umlaute und Leerzeichen
 
 			if (ereg.IsMatch(strArgsValue))
 			{
@@ -936,7 +945,7 @@ namespace de.obtatra.groupchat.GCWebControlPage
 			strArgsValue = strArgsValue.Trim();
 			txbRoomDesc.Text = strArgsValue;
 
-			Regex ereg = new Regex(@"^*[A-Za-z0-9 _\-]{1,100}$");
+			Regex ereg = new Regex(@"^[A-Za-z0-9 _\-]{1,100}$");
 
 			if (ereg.IsMatch(strArgsValue))
 			{
@@ -955,7 +964,7 @@ namespace de.obtatra.groupchat.GCWebControlPage
 			strArgsValue = strArgsValue.Trim();
 			txbRoomSal.Text = strArgsValue;
 
-			Regex ereg = new Regex(@"^*[A-Za-z0-9 _\-\.\?!\*#'\+\-]{1,100}$");
+			Regex ereg = new Regex(@"^[A-Za-z0-9 _\-\.\?!\*#'\+\-]{1,100}$");
 
 			if (ereg.IsMatch(strArgsValue))
 			{
@@ -1124,7 +1133,7 @@ namespace de.obtatra.groupchat.GCWebControlPage
 			strArgsValue = strArgsValue.Trim();
 			txbMaxUser.Text = strArgsValue;
 			
-			Regex ereg = new Regex(@"^*[0-9]$");
+			Regex ereg = new Regex(@"^[0-9]+$");
 
 			if (ereg.IsMatch(strArgsValue))
 			{
@@ -1185,7 +1194,7 @@ namespace de.obtatra.groupchat.GCWebControlPage
 			strArgsValue = strArgsValue.Trim();
 			txbMessageHistory.Text = strArgsValue;
 
-			Regex ereg = new Regex(@"^*[0-9]$");
+			Regex ereg = new Regex(@"^[0-9]+$");
 
 			if (ereg.IsMatch(strArgsValue))
 			{
@@ -1218,7 +1227,7 @@ namespace de.obtatra.groupchat.GCWebControlPage
 			strArgsValue = strArgsValue.Trim();
 			txbMessageTimeOut.Text = strArgsValue;
 
-			Regex ereg = new Regex(@"^*[0-9]$");
+			Regex ereg = new Regex(@"^[0-9]+$");
 
 			if (ereg.IsMatch(strArgsValue))
 			{
