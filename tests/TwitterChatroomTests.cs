@@ -34,16 +34,17 @@ namespace GroupChat.Tests
 				Api("alice", "friendships/create.json", "screen_name=gcbot");
 				Api("carl", "friendships/create.json", "screen_name=gcbot");
 				Api("gcbot", "friendships/create.json", "screen_name=carl");
+				Api("carl", "statuses/update.json", "status=%40gcbot");
 				Api("alice", "statuses/update.json", "status=%40gcbot%20hello%20room");
 
 				var room = new TwitterChatroom("gcbot", "pw", "lobby", new DBConnection(TestEnv.DBConString), null);
 				var got = new List<string>();
 				room.OnNewTwitterReply += (r, from, text) => { lock (got) got.Add(from + ": " + text); };
 				room.runTwitterRoom(1);
-				for (int i = 0; i < 100 && got.Count == 0; i++) Thread.Sleep(100);
+				for (int i = 0; i < 100 && got.Count < 2; i++) Thread.Sleep(100);
 				room.disableTwitterTimer();
 
-				Assert.Equal(new[] { "alice: hello room" }, got);
+				Assert.Equal(new[] { "carl: ", "alice: hello room" }, got);
 				Assert.Contains("\"screen_name\": \"alice\"", Api("gcbot", "statuses/friends.json?screen_name=gcbot"));
 				string answer = Api("alice", "statuses/mentions.json");
 				Assert.Contains("@alice Deine Nachricht: hello room", answer);

@@ -110,10 +110,12 @@ namespace de.obtatra.api.twitter
 
         /// <summary>
         /// Pauses polling and full sync for 300000 ms (5 minutes), then elapsedFallback re-enables
-        /// both. Each call creates a new fallback timer.
+        /// both. Each call replaces the fallback timer, stopping the one before.
         /// </summary>
         private void fallBackProcedure()
         {
+            if (_objFallbackTimer != null)
+                _objFallbackTimer.Dispose();
             _objFallbackTimer = new Timer();
             _objFallbackTimer.Elapsed += new ElapsedEventHandler(this.elapsedFallback);
             _objFallbackTimer.Interval = 300000;
@@ -233,39 +235,46 @@ namespace de.obtatra.api.twitter
                 fallBackProcedure();
             }
 
-            if (lstRepliesTodayDesFreakUp != null && lstRepliesTodayDesFreakUp.Count > 0)
+            try
             {
-                // Step 2: Set new last_id in api-object and wirte new one into db
-                _objTwitterAPI._strLastReply = (string)((Dictionary<string, object>) lstRepliesTodayDesFreakUp[0])["id_str"];
-                _objServerDB.updateTwitterLastReply(strRoom, _objTwitterAPI._strLastReply);
-
-                // Walk backwards so replies reach the room oldest first.
-                for (int i = lstRepliesTodayDesFreakUp.Count - 1; i >= 0; i--)
+                if (lstRepliesTodayDesFreakUp != null && lstRepliesTodayDesFreakUp.Count > 0)
                 {
-                    Dictionary<string, object> currentReply = (Dictionary<string, object>) lstRepliesTodayDesFreakUp[i];
+                    // Step 2: Set new last_id in api-object and wirte new one into db
+                    _objTwitterAPI._strLastReply = (string)((Dictionary<string, object>) lstRepliesTodayDesFreakUp[0])["id_str"];
+                    _objServerDB.updateTwitterLastReply(strRoom, _objTwitterAPI._strLastReply);
 
-                    string strFromTwitterUser = (string)((Dictionary<string, object>)currentReply["user"])["screen_name"];
-                    string strCurrentReply = (string)currentReply["text"];
-                    long lngNextCursor = (long)currentReply["id"];
+                    // Walk backwards so replies reach the room oldest first.
+                    for (int i = lstRepliesTodayDesFreakUp.Count - 1; i >= 0; i--)
+                    {
+                        Dictionary<string, object> currentReply = (Dictionary<string, object>) lstRepliesTodayDesFreakUp[i];
 
-                    // The match ignores case. It removes "@", the name and one following
-                    // character, so for name "bot" the text "@bot hi" becomes "hi".
-                    if (strCurrentReply.StartsWith("@" + strUsername, true, null))
-                        strCurrentReply = strCurrentReply.Remove(0, strUsername.Length + 2);
-                    string strMsgToTwitterUser = "@" + strFromTwitterUser + " Deine Nachricht: " + strCurrentReply;
+                        string strFromTwitterUser = (string)((Dictionary<string, object>)currentReply["user"])["screen_name"];
+                        string strCurrentReply = (string)currentReply["text"];
+                        long lngNextCursor = (long)currentReply["id"];
 
-                    _objTwitterAPI.sendPublicTweet(strUsername, _strPassword, strMsgToTwitterUser);
-                    _objTwitterAPI.setNextFollowerCursor(strUsername, _strPassword, lngNextCursor);
+                        // The match ignores case. It removes "@", the name and one following
+                        // character, so for name "bot" the text "@bot hi" becomes "hi" and "@bot" "".
+                        if (strCurrentReply.StartsWith("@" + strUsername, true, null))
+                            strCurrentReply = strCurrentReply.Remove(0, Math.Min(strUsername.Length + 2, strCurrentReply.Length));
+                        string strMsgToTwitterUser = "@" + strFromTwitterUser + " Deine Nachricht: " + strCurrentReply;
 
-                    // Notify server for message with key strFromUser
-                    if (OnNewTwitterReply != null)
-                        OnNewTwitterReply(this, strFromTwitterUser, strCurrentReply);
+                        _objTwitterAPI.sendPublicTweet(strUsername, _strPassword, strMsgToTwitterUser);
+                        _objTwitterAPI.setNextFollowerCursor(strUsername, _strPassword, lngNextCursor);
+
+                        // Notify server for message with key strFromUser
+                        if (OnNewTwitterReply != null)
+                            OnNewTwitterReply(this, strFromTwitterUser, strCurrentReply);
+                    }
+
+                    // More followers reported than were loaded means new ones arrived. They are
+                    // followed using the cached friends table.
+                    if (_objTwitterAPI._cntFollowers > _hashServers.Count)
+                        syncAllFollowersWithFriends(false);
                 }
-
-                // More followers reported than were loaded means new ones arrived. They are
-                // followed using the cached friends table.
-                if (_objTwitterAPI._cntFollowers > _hashServers.Count)
-                    syncAllFollowersWithFriends(false);
+            }
+            catch (Exception)
+            {
+                fallBackProcedure();
             }
 
 
@@ -288,7 +297,9 @@ namespace de.obtatra.api.twitter
                 fallBackProcedure();
             }
 
-            _objTimerFullSync.Enabled = true;
+            // A fallback pause started above re-enables the timer itself when it ends.
+            if (_objFallbackTimer == null || !_objFallbackTimer.Enabled)
+                _objTimerFullSync.Enabled = true;
         }
 
         private void elapsedFallback(object source, ElapsedEventArgs e)

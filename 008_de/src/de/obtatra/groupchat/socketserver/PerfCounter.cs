@@ -72,9 +72,10 @@ namespace de.obtatra.groupchat.socketserver
         {
             if (ConstructorError_fl == false)
             {
-                // Clears the stored value first, then opens a fresh writable instance on the same
-                // counter.
+                // Clears the stored value first, then releases this instance and opens a fresh
+                // writable one on the same counter.
                 perf_ConnectedUsers.RawValue = 0;
+                perf_ConnectedUsers.Dispose();
                 perf_ConnectedUsers_init();
             }
         }
@@ -129,6 +130,7 @@ namespace de.obtatra.groupchat.socketserver
             if (ConstructorError_fl == false)
             {
                 perf_IncomingMessages.RawValue = 0;
+                perf_IncomingMessages.Dispose();
                 perf_IncomingMessages_reinit();
             }
 
@@ -184,6 +186,7 @@ namespace de.obtatra.groupchat.socketserver
             if (ConstructorError_fl == false)
             {
                 perf_OutgoingMessages.RawValue = 0;
+                perf_OutgoingMessages.Dispose();
                 perf_OutgoingMessages_reinit();
             }
         }
@@ -254,9 +257,10 @@ namespace de.obtatra.groupchat.socketserver
             }
             catch (Exception ex)
             {
-                if (_OnWriteErrorEvent != null)
+                PerfCounter.WriteErrorEvent objWriteErrorEvent = _OnWriteErrorEvent;
+                if (objWriteErrorEvent != null)
                 {
-                    _OnWriteErrorEvent(
+                    objWriteErrorEvent(
                         Strings.PerformanceCounterErrorCode(),
                         Strings.PerformanceCounterErrorDescription(),
                         ex.Message,

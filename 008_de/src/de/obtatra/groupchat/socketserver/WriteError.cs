@@ -71,9 +71,10 @@ namespace de.obtatra.groupchat.socketserver
 		
 		public void writeTextToFile(string strText, string strFilename)
 		{
-			StreamWriter objTextFile = File.AppendText(strFilename);
-			objTextFile.WriteLine(strText + " " + DateTime.Now.ToString());
-			objTextFile.Close();
+			using (StreamWriter objTextFile = File.AppendText(strFilename))
+			{
+				objTextFile.WriteLine(strText + " " + DateTime.Now.ToString());
+			}
 		}
 		
 		/// <summary>
@@ -84,14 +85,14 @@ namespace de.obtatra.groupchat.socketserver
 		{
 			try
 			{
-				StreamWriter objErrorFile = File.AppendText((string)_hshServiceSet[Names.ERRORLOGPATH]);
-				
-				string strError = Environment.NewLine + "errcode:<"  + strErrCode + ">" + Environment.NewLine + "time:<" + DateTime.Now + ">" +
-						Environment.NewLine + "description:<" + strErrDesc + ">" + Environment.NewLine + "exception:<" +
-                        strException + ">" + Environment.NewLine + "-----------------------------------------------------------";
-						
-				objErrorFile.WriteLine(strError);
-				objErrorFile.Close();
+				using (StreamWriter objErrorFile = File.AppendText((string)_hshServiceSet[Names.ERRORLOGPATH]))
+				{
+					string strError = Environment.NewLine + "errcode:<"  + strErrCode + ">" + Environment.NewLine + "time:<" + DateTime.Now + ">" +
+							Environment.NewLine + "description:<" + strErrDesc + ">" + Environment.NewLine + "exception:<" +
+							strException + ">" + Environment.NewLine + "-----------------------------------------------------------";
+							
+					objErrorFile.WriteLine(strError);
+				}
 			}
 			catch(Exception)
 			{
@@ -134,14 +135,14 @@ namespace de.obtatra.groupchat.socketserver
 		{
 			try
 			{
-				StreamWriter objErrorFile = File.AppendText((string)_hshServiceSet[Names.ERRORLOGPATH]);
-				
-				string strError = Environment.NewLine + "code:<"  + strErrCode + ">" + Environment.NewLine + "time:<" + DateTime.Now + ">" +
-						Environment.NewLine + "description:<" + strErrDesc + ">" + Environment.NewLine + "exception:<" +
-                        strException + ">" + Environment.NewLine + "-----------------------------------------------------------";
-						
-				objErrorFile.WriteLine(strError);
-				objErrorFile.Close();
+				using (StreamWriter objErrorFile = File.AppendText((string)_hshServiceSet[Names.ERRORLOGPATH]))
+				{
+					string strError = Environment.NewLine + "code:<"  + strErrCode + ">" + Environment.NewLine + "time:<" + DateTime.Now + ">" +
+							Environment.NewLine + "description:<" + strErrDesc + ">" + Environment.NewLine + "exception:<" +
+							strException + ">" + Environment.NewLine + "-----------------------------------------------------------";
+							
+					objErrorFile.WriteLine(strError);
+				}
 			}
 			catch(Exception){}
 		}
