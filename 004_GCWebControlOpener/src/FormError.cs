@@ -119,22 +119,28 @@ namespace GCWebControlOpener
 				// OpenSubKey returns null when the key is missing, so a missing key fails on the
 				// first GetValue and is reported as a registry read error.
 				Microsoft.Win32.RegistryKey regService = regParent.OpenSubKey("GroupChat_Server");
-				hshServiceSettings.Add("LogFile",(String)regService.GetValue("LogFile")); 
-				hshServiceSettings.Add("SMTPServer",(String)regService.GetValue("SMTPServer")); 
-				hshServiceSettings.Add("AdminEMail",(String)regService.GetValue("AdminEMail")); 
-				hshServiceSettings.Add("MailAllErrors",(String)regService.GetValue("MailAllErrors")); 
-				hshServiceSettings.Add("strjabberport",(String)regService.GetValue("strjabberport")); 
-				hshServiceSettings.Add("strjabberdbconstring",(String)regService.GetValue("strjabberdbconstring")); 
-				hshServiceSettings.Add("strtcpport",(String)regService.GetValue("strtcpport")); 
-				hshServiceSettings.Add("strupdateurl",(String)regService.GetValue("strupdateurl")); 
-				hshServiceSettings.Add("strupdatebutton",(String)regService.GetValue("strupdatebutton")); 
-				hshServiceSettings.Add("strremotingchannelbutton",(String)regService.GetValue("strremotingchannelbutton")); 
-				// These two use ToString, so a missing value throws here, while the casts above
-				// just store null. ToString also accepts a number value, such as a DWORD port.
-				hshServiceSettings.Add("strVirtualPath", regService.GetValue("strVirtualPath").ToString()); 
-				hshServiceSettings.Add("CassiniPort", regService.GetValue("CassiniPort").ToString());
-				regParent.Close();
-				regService.Close();
+				try
+				{
+					hshServiceSettings.Add("LogFile",(String)regService.GetValue("LogFile")); 
+					hshServiceSettings.Add("SMTPServer",(String)regService.GetValue("SMTPServer")); 
+					hshServiceSettings.Add("AdminEMail",(String)regService.GetValue("AdminEMail")); 
+					hshServiceSettings.Add("MailAllErrors",(String)regService.GetValue("MailAllErrors")); 
+					hshServiceSettings.Add("strjabberport",(String)regService.GetValue("strjabberport")); 
+					hshServiceSettings.Add("strjabberdbconstring",(String)regService.GetValue("strjabberdbconstring")); 
+					hshServiceSettings.Add("strtcpport",(String)regService.GetValue("strtcpport")); 
+					hshServiceSettings.Add("strupdateurl",(String)regService.GetValue("strupdateurl")); 
+					hshServiceSettings.Add("strupdatebutton",(String)regService.GetValue("strupdatebutton")); 
+					hshServiceSettings.Add("strremotingchannelbutton",(String)regService.GetValue("strremotingchannelbutton")); 
+					// These two use ToString, so a missing value throws here, while the casts above
+					// just store null. ToString also accepts a number value, such as a DWORD port.
+					hshServiceSettings.Add("strVirtualPath", regService.GetValue("strVirtualPath").ToString()); 
+					hshServiceSettings.Add("CassiniPort", regService.GetValue("CassiniPort").ToString());
+				}
+				finally
+				{
+					regParent.Close();
+					if (regService != null) regService.Close();
+				}
 			}
 
 			private void startApp()

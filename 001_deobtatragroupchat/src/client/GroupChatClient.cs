@@ -1200,7 +1200,7 @@ namespace de.obtatra.groupchat.client
 				// A port of -1 is the failure value. Any other value is returned.
 				if(intServerPort==-1)
 				{
-					throw new GroupChatException(utility.GetConstant("NO_IDLE_TIMEOUT"), utility.GetExceptionCode());
+					throw new GroupChatException(utility.GetConstant("NO_S2S_PORT"), utility.GetExceptionCode());
 				}
 				else
 				{

@@ -40,6 +40,7 @@ namespace de.obtatra.groupchat.client
 			hshConstants["NO_MESSAGE_HISTORY"] = "No message history is set.";
 			hshConstants["NO_MESSAGE_TIMEOUT"] = "No message timeout is set.";
 			hshConstants["NO_ROOM_INFO"] = "No room information was returned.";
+			hshConstants["NO_S2S_PORT"] = "No server to server port is set.";
 			hshConstants["NO_USER_AFFILIATION"] = "No user affiliation was returned.";
 			hshConstants["NO_USER_LIST_MODE"] = "No user list mode is set.";
 		}
