@@ -137,7 +137,7 @@ namespace GroupChat.Tests
 
 		static Process Opener(string registry, string workingDirectory)
 		{
-			var psi = new ProcessStartInfo("mono", Path.Combine(TestEnv.Root, "004_GCWebControlOpener", "bin", "GCWebControlOpener.exe"))
+			var psi = new ProcessStartInfo("mono", Path.Combine(TestEnv.Root, "GCWebControlOpener", "bin", "GCWebControlOpener.exe"))
 			{ WorkingDirectory = workingDirectory, UseShellExecute = false };
 			psi.EnvironmentVariables["MONO_REGISTRY_PATH"] = registry;
 			return Process.Start(psi);

@@ -44,8 +44,8 @@ namespace GroupChat.Tests
 			string reg = Path.Combine(Path.GetTempPath(), "gcreg-" + Guid.NewGuid().ToString("N"));
 			string dir = Path.Combine(reg, "LocalMachine", "software", "groupchat_server");
 			Directory.CreateDirectory(dir);
-			string values = File.ReadAllText(Path.Combine(Root, "007_deobtatragroupchat", "registry", "groupchat_server", "values.xml"))
-				.Replace("INSTALLDIR", Path.Combine(Root, "007_deobtatragroupchat", "bin") + "/");
+			string values = File.ReadAllText(Path.Combine(Root, "ServerLib", "registry", "groupchat_server", "values.xml"))
+				.Replace("INSTALLDIR", Path.Combine(Root, "ServerLib", "bin") + "/");
 			for (int i = 0; i + 1 < replacements.Length; i += 2)
 				values = values.Replace(replacements[i], replacements[i + 1]);
 			File.WriteAllText(Path.Combine(dir, "values.xml"), values);
@@ -57,7 +57,7 @@ namespace GroupChat.Tests
 		{
 			var psi = new ProcessStartInfo("mono", "ServerLib.exe")
 			{
-				WorkingDirectory = Path.Combine(Root, "007_deobtatragroupchat", "bin"),
+				WorkingDirectory = Path.Combine(Root, "ServerLib", "bin"),
 				UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true
 			};
 			psi.EnvironmentVariables["MONO_REGISTRY_PATH"] = registry;

@@ -12,7 +12,7 @@ namespace GroupChat.Tests
 		{
 			string dir = Path.Combine(Path.GetTempPath(), "gcinstall-" + Guid.NewGuid().ToString("N")) + "/";
 			Directory.CreateDirectory(dir);
-			File.Copy(Path.Combine(TestEnv.Root, "007_deobtatragroupchat", "GroupChat.xml"), dir + "GroupChat.xml");
+			File.Copy(Path.Combine(TestEnv.Root, "ServerLib", "GroupChat.xml"), dir + "GroupChat.xml");
 			return dir;
 		}
 

@@ -20,7 +20,7 @@ namespace GroupChat.Tests
 		{
 			string reg = TestEnv.MakeRegistry(">8085<", ">18087<", ">8080<", ">18080<");
 			server = TestEnv.StartServer(reg);
-			var psi = new ProcessStartInfo(Path.Combine(TestEnv.Root, "005_deobtatragroupchat", "web", "start.sh")) { UseShellExecute = false };
+			var psi = new ProcessStartInfo(Path.Combine(TestEnv.Root, "GCWebControl", "web", "start.sh")) { UseShellExecute = false };
 			psi.EnvironmentVariables["MONO_REGISTRY_PATH"] = reg;
 			psi.EnvironmentVariables["GC_FCGI_PORT"] = "19000";
 			web = Process.Start(psi);

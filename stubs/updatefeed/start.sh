@@ -5,5 +5,5 @@ set -eu
 here=$(cd "$(dirname "$0")" && pwd)
 dir=$(mktemp -d /tmp/gcupdatefeed.XXXXXX)
 cp "$here/update.xml" "$dir/"
-cp "$here/../../008_de/bin/Debug/net48/SocketServer.dll" "$dir/GCModule.dll"
+cp "$here/../../SocketServer/bin/Debug/net48/SocketServer.dll" "$dir/GCModule.dll"
 cd "$dir" && exec python3 -m http.server 8090 --bind 127.0.0.1
