@@ -57,8 +57,7 @@ namespace de.obtatra.groupchat.gcconfig {
 			jabberServerPort = strJabberPort;
 			jabberServerHostIP = strJabberHostIP;
 			DBConfig config = new DBConfig(strDBConString);
-			DataSet ds = new DataSet();
-			ds = config.getConfigs();
+			DataSet ds = config.getConfigs();
 			NameValueCollection configSettings = new NameValueCollection();
 			// Column 0 is the setting name and column 1 its value. A NULL value becomes "" so that
 			// the lookups below see an empty string rather than a null.
@@ -72,7 +71,6 @@ namespace de.obtatra.groupchat.gcconfig {
 					configSettings.Add(ds.Tables[0].Rows[i][0].ToString(), ds.Tables[0].Rows[i][1].ToString());
 				}
 			}
-			ds = null;
 			
 			// The indexer returns null for a name missing from the table, so calling ToString on
 			// it throws NullReferenceException and stops the load partway, leaving earlier fields

@@ -31,7 +31,6 @@ namespace de.obtatra.groupchat.gcconfig
 
             // The connectionString property can replace the given connection string afterwards
             // while the connection is closed.
-            m_objNpgsqlConnection = null;
             // This one connection is shared by every method. Each public method opens it and
             // closes it again in its finally block, so calls on one instance must not overlap:
             // Open on a connection that is already open throws.
@@ -131,9 +130,6 @@ namespace de.obtatra.groupchat.gcconfig
             //Fill in the SQL query result into the DataSet
             objDataAdapter.Fill(objDataSet);
 
-            //Clean up all objects
-            objDataAdapter = null;
-
             // Return the data set
             return objDataSet;
 
@@ -153,9 +149,6 @@ namespace de.obtatra.groupchat.gcconfig
 
             //Fill in the SQL query result into the DataSet
             objDataAdapter.Fill(objDataSet);
-
-            //Clean up all objects
-            objDataAdapter = null;
 
             // Return the data set
             return objDataSet;
@@ -268,8 +261,6 @@ namespace de.obtatra.groupchat.gcconfig
                 ReturnValue.Add(RowValue);
             }
 
-            objDataAdapter = null;
-
             return ReturnValue;
 
         }
@@ -345,8 +336,6 @@ namespace de.obtatra.groupchat.gcconfig
                 ReturnValue.Add(objGCRoom);
             }
 
-            objDataAdapter = null;
-
             return ReturnValue;
 
         }
@@ -376,8 +365,6 @@ namespace de.obtatra.groupchat.gcconfig
                 objGCRoomAffiliation.strRoomAffiliatin = objDataSet.Tables[0].Rows[i][0].ToString();
                 ReturnValue.Add(objGCRoomAffiliation);
             }
-
-            objDataAdapter = null;
 
             return ReturnValue;
 
@@ -1204,8 +1191,8 @@ namespace de.obtatra.groupchat.gcconfig
                     Command.Parameters.Add(new NpgsqlParameter(SQLRooms.SQLObject_tmValidFrom(), NpgsqlTypes.NpgsqlDbType.Time));
                     Command.Parameters[SQLRooms.SQLObject_tmValidFrom()].Value = DBNull.Value;
 
-                    Command.Parameters.Add(new NpgsqlParameter(SQLRooms.SQLObject_tmValidTO(), NpgsqlTypes.NpgsqlDbType.Time));
-                    Command.Parameters[SQLRooms.SQLObject_tmValidTO()].Value = DBNull.Value;
+                    Command.Parameters.Add(new NpgsqlParameter(SQLRooms.SQLObject_tmValidTo(), NpgsqlTypes.NpgsqlDbType.Time));
+                    Command.Parameters[SQLRooms.SQLObject_tmValidTo()].Value = DBNull.Value;
 
                 }
                 else
@@ -1217,11 +1204,11 @@ namespace de.obtatra.groupchat.gcconfig
                     DateTime objFromTime = DateTime.Parse(objRoom.dtVAlidFromTime.ToShortTimeString(), objDateTimeFormat);
                     Command.Parameters[SQLRooms.SQLObject_tmValidFrom()].Value = objFromTime.TimeOfDay;
 
-                    Command.Parameters.Add(new NpgsqlParameter(SQLRooms.SQLObject_tmValidTO(), NpgsqlTypes.NpgsqlDbType.Time));
+                    Command.Parameters.Add(new NpgsqlParameter(SQLRooms.SQLObject_tmValidTo(), NpgsqlTypes.NpgsqlDbType.Time));
                     // The same conversion for the end time; an end before the start is not
                     // rejected here.
                     DateTime objToTime = DateTime.Parse(objRoom.dtVAlidToTime.ToShortTimeString(), objDateTimeFormat);
-                    Command.Parameters[SQLRooms.SQLObject_tmValidTO()].Value = objToTime.TimeOfDay;
+                    Command.Parameters[SQLRooms.SQLObject_tmValidTo()].Value = objToTime.TimeOfDay;
                 }
 
                 
@@ -1307,9 +1294,6 @@ namespace de.obtatra.groupchat.gcconfig
 
                 //Fill in the SQL query result into the DataSet
                 objDataAdapter.Fill(objDataSet);
-
-                //Clean up all objects
-                objDataAdapter = null;
 
                 // No row means an unknown room.
                 if (objDataSet.Tables[0].Rows.Count == 0)
@@ -1422,8 +1406,8 @@ namespace de.obtatra.groupchat.gcconfig
                     Command.Parameters.Add(new NpgsqlParameter(SQLRooms.SQLObject_tmValidFrom(), NpgsqlTypes.NpgsqlDbType.Time));
                     Command.Parameters[SQLRooms.SQLObject_tmValidFrom()].Value = DBNull.Value;
 
-                    Command.Parameters.Add(new NpgsqlParameter(SQLRooms.SQLObject_tmValidTO(), NpgsqlTypes.NpgsqlDbType.Time));
-                    Command.Parameters[SQLRooms.SQLObject_tmValidTO()].Value = DBNull.Value;
+                    Command.Parameters.Add(new NpgsqlParameter(SQLRooms.SQLObject_tmValidTo(), NpgsqlTypes.NpgsqlDbType.Time));
+                    Command.Parameters[SQLRooms.SQLObject_tmValidTo()].Value = DBNull.Value;
 
                 }
                 else
@@ -1434,10 +1418,10 @@ namespace de.obtatra.groupchat.gcconfig
                     DateTime objFromTime = DateTime.Parse(objRoom.dtVAlidFromTime.ToShortTimeString(), objDateTimeFormat);
                     Command.Parameters[SQLRooms.SQLObject_tmValidFrom()].Value = objFromTime.TimeOfDay;
 
-                    Command.Parameters.Add(new NpgsqlParameter(SQLRooms.SQLObject_tmValidTO(), NpgsqlTypes.NpgsqlDbType.Time));
+                    Command.Parameters.Add(new NpgsqlParameter(SQLRooms.SQLObject_tmValidTo(), NpgsqlTypes.NpgsqlDbType.Time));
                     // An end before the start is not rejected here.
                     DateTime objToTime = DateTime.Parse(objRoom.dtVAlidToTime.ToShortTimeString(), objDateTimeFormat);
-                    Command.Parameters[SQLRooms.SQLObject_tmValidTO()].Value = objToTime.TimeOfDay;
+                    Command.Parameters[SQLRooms.SQLObject_tmValidTo()].Value = objToTime.TimeOfDay;
                 }
 
                 
@@ -2308,11 +2292,9 @@ namespace de.obtatra.groupchat.gcconfig
                 objReturnValueData = execSqlSelect(Command);
 
                 // a new dataset must be created to insert the count property
-                System.Data.DataTable objTable = new System.Data.DataTable();
-
                 // The table is copied because a DataTable can belong to only one DataSet; adding
                 // the original to the second set would throw.
-                objTable = objReturnValueData.Tables[0].Copy();
+                DataTable objTable = objReturnValueData.Tables[0].Copy();
                 // Callers find the log rows under this name.
                 objTable.TableName = SQLChatLog.SQLValueTableName();
 
@@ -2436,7 +2418,6 @@ namespace de.obtatra.groupchat.gcconfig
         {
 
             //create the return value
-            DataSet objReturnValueData = new DataSet();
             // Replaced by the query result; the log rows are in Tables[0].
             DataSet objReturnValue = new DataSet();
 

@@ -46,7 +46,7 @@ namespace de.obtatra.groupchat.gcconfig
 		ArrayList arrModerator;
 		int nextModerator;
 
-		//ENTRY CONSECTUTOR
+		//ENTRY CONSTRUCTOR
 		public GCCensored( ) 
 		{ 
 			arrVIP = new ArrayList();
@@ -81,7 +81,7 @@ namespace de.obtatra.groupchat.gcconfig
 
 		public bool hasValueModerator(string strValue)
 		{
-			return (arrModerator.Contains(strValue)) ? true : false ;
+			return arrModerator.Contains(strValue);
 		}
 
 		public void removeVIP(string strValue)
@@ -109,7 +109,7 @@ namespace de.obtatra.groupchat.gcconfig
 
 		public bool hasValueVIP(string strValue)
 		{
-			return (arrVIP.Contains(strValue)) ? true : false ;
+			return arrVIP.Contains(strValue);
 		}
 
 		public string getNextModerator()

@@ -33,7 +33,7 @@ namespace de.obtatra.groupchat.gcconfig
 		public static string SQLObject_dtValidFrom() { return "in_dtValidFrom"; }
 		public static string SQLObject_dtValidTo() { return "in_dtValidTo"; }
 		public static string SQLObject_tmValidFrom() { return "in_tmValidFrom"; }
-		public static string SQLObject_tmValidTO() { return "in_tmValidTo"; }
+		public static string SQLObject_tmValidTo() { return "in_tmValidTo"; }
 		public static string SQLObject_intRoomType() { return "in_intRoomType"; }
 		public static string SQLObject_strRoomSalutation() { return "in_strRoomSalutation"; }
 	}

@@ -39,16 +39,11 @@ namespace de.obtatra.groupchat.gcadminserverlib
 		/// </summary>
 		public ArrayList getRoomList()
 		{
-			ArrayList objArrayList = new ArrayList();
 			// A new DBConfig is built on every call, so no connection state is shared between
 			// calls or held by this instance.
 			DBConfig objDBConfig = new DBConfig(Config.DBConnectionString);
 
-			// The empty list made above is replaced by whatever DBConfig returns, so the result is
-			// exactly that list.
-			objArrayList = objDBConfig.getRoomList();
-
-			return objArrayList;
+			return objDBConfig.getRoomList();
 		}
 
 		/// <summary> *
@@ -57,15 +52,11 @@ namespace de.obtatra.groupchat.gcadminserverlib
 		///  * @return an ArrayList of GCRoom objects.
 		///  * 
 		/// </summary>
-		public System.Collections.ArrayList getRoom(string strRoomName)
+		public ArrayList getRoom(string strRoomName)
 		{
-			System.Collections.ArrayList objArrayList = new System.Collections.ArrayList();
-			de.obtatra.groupchat.gcconfig.DBConfig objDBConfig = new de.obtatra.groupchat.gcconfig.DBConfig(Config.DBConnectionString);
+			DBConfig objDBConfig = new DBConfig(Config.DBConnectionString);
 
-			// Same pattern as getRoomList: the returned list comes straight from DBConfig.getRoom
-			// and replaces the preallocated one.
-			objArrayList = objDBConfig.getRoom(strRoomName);
-			return objArrayList;
+			return objDBConfig.getRoom(strRoomName);
 		}
 
 
@@ -77,11 +68,9 @@ namespace de.obtatra.groupchat.gcadminserverlib
 		/// </summary>
 		public ArrayList getUsers()
 		{
-			ArrayList objArrayList = new ArrayList();
 			DBConfig objDBConfig = new DBConfig(Config.DBConnectionString);
 
-			objArrayList = objDBConfig.getUsers();
-			return objArrayList;
+			return objDBConfig.getUsers();
 		}
 
 		/// <summary> *
@@ -93,11 +82,9 @@ namespace de.obtatra.groupchat.gcadminserverlib
 		/// </summary>
 		public int getAllOccupants()
 		{
-			int intOccupants;
 			DBConfig objDBConfig = new DBConfig(Config.DBConnectionString);
 
-			intOccupants = objDBConfig.GetAllOccupants();
-			return intOccupants;
+			return objDBConfig.GetAllOccupants();
 		}
 
 
@@ -112,11 +99,8 @@ namespace de.obtatra.groupchat.gcadminserverlib
 		///
 		public int getOccupants(string strRoomName)
 		{
-			int intOccupants;
 			DBConfig objDBConfig = new DBConfig(Config.DBConnectionString);
-			intOccupants = objDBConfig.GetOccupants(strRoomName);
-
-			return intOccupants;
+			return objDBConfig.GetOccupants(strRoomName);
 		}
 
 		/// <summary> *
@@ -130,11 +114,9 @@ namespace de.obtatra.groupchat.gcadminserverlib
 		public ArrayList getRoomAffiliation(string strRoomName)
 		{
 
-			ArrayList objArrayList = new ArrayList();
 			DBConfig objDBConfig = new DBConfig(Config.DBConnectionString);
 
-			objArrayList = objDBConfig.getRoomAffiliation(strRoomName);
-			return objArrayList;
+			return objDBConfig.getRoomAffiliation(strRoomName);
 		}
 
 		/// <summary>
@@ -143,10 +125,8 @@ namespace de.obtatra.groupchat.gcadminserverlib
 		/// </summary>
 		public ArrayList getUserPagingInfo(int intNumberOfRecords, int intPosition)
 		{
-			ArrayList objArrayList = new ArrayList();
 			DBConfig objDBConfig = new DBConfig(Config.DBConnectionString);
-			objArrayList = objDBConfig.getUserPagingInfo(intNumberOfRecords, intPosition);
-			return objArrayList;
+			return objDBConfig.getUserPagingInfo(intNumberOfRecords, intPosition);
 		}
 
 		/// <summary>
@@ -155,10 +135,8 @@ namespace de.obtatra.groupchat.gcadminserverlib
 		/// </summary>
 		public ArrayList getUserPaging(int intNumberOfRecords, int intPosition)
 		{
-			ArrayList objArrayList = new ArrayList();
 			DBConfig objDBConfig = new DBConfig(Config.DBConnectionString);
-			objArrayList = objDBConfig.getUserPaging(intNumberOfRecords, intPosition);
-			return objArrayList;
+			return objDBConfig.getUserPaging(intNumberOfRecords, intPosition);
 		}
 
 		/// <summary> *
