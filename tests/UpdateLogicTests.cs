@@ -77,8 +77,8 @@ namespace GroupChat.Tests
 		{
 			UpdateLogic logic = new UpdateLogic();
 			Assert.Equal(new long[] { -1000000, 86400000, 604800000, 2592000000, 5000 },
-				new[] { logic.getUpdateTimerInteval("no", 0), logic.getUpdateTimerInteval("daily", 0), logic.getUpdateTimerInteval(" weekly ", 0),
-					logic.getUpdateTimerInteval("monthly", 0), logic.getUpdateTimerInteval("daily", 5000) });
+				new[] { logic.getUpdateTimerInterval("no", 0), logic.getUpdateTimerInterval("daily", 0), logic.getUpdateTimerInterval(" weekly ", 0),
+					logic.getUpdateTimerInterval("monthly", 0), logic.getUpdateTimerInterval("daily", 5000) });
 		}
 	}
 }

@@ -12,7 +12,7 @@ namespace de.obtatra.groupchat.server
 		public const string RemotingEncryptionStandardValues = "tcp";
 		public const string RemotingDotNetPasswordConstString = "strremotingpassword";
 		public const string HashTableChannelNameString = "port";
-		public const string HashTableChannelSecrectKeyString = "secret";
+		public const string HashTableChannelSecretKeyString = "secret";
 		public const string RemotingURIConstString = "GroupChatServer.rem";
 		public const string JabberDBConString = "strjabberdbconstring";
 		public const string JabberPortConString = "strjabberport";
@@ -24,7 +24,7 @@ namespace de.obtatra.groupchat.server
 		// GroupChat.xml and the update feed; a module entry is Name, Version, TimeStamp, MinorNumber
 		public const string updateXmlFileName = "GroupChat.xml";
 		public const string DBSchemaUpdate = "DBSchemaUpdate.sql";
-		public const string allg = "update.xml";
+		public const string updateFeedFileName = "update.xml";
 		public const string NameConstString = "Name";
 		public const string TimeStampConstString = "TimeStamp";
 		public const string VersionConstString = "Version";
@@ -33,8 +33,8 @@ namespace de.obtatra.groupchat.server
 		public const string xmlRootStartElement = "<Name>";
 		public const string xmlRootMidEnd = "</Name><Version>";
 		public const string xmlRootAfterMidEnd = "</Version><TimeStamp>";
-		public const string xmlRootAftermidEnd = "</TimeStamp><MinorNumber>";
-		public const string xmlRooEnd = "</MinorNumber>";
+		public const string xmlRootBeforeEnd = "</TimeStamp><MinorNumber>";
+		public const string xmlRootEnd = "</MinorNumber>";
 		public const string updateReqUserAgent = "GroupChat Server Update";
 		public const string encodingString = "utf-8";
 
@@ -48,11 +48,11 @@ namespace de.obtatra.groupchat.server
 		// log texts
 		public const string mainClassName_ = "UpdateLogic: ";
 		public const string getDllToLoadMethod = "getDllToLoad()";
-		public const string checkSetupForCurrentUpdateMethod_ = "IsNotRegistered(";
+		public const string isNotRegisteredMethod_ = "IsNotRegistered(";
 		public const string doOnlineUpdateMethod = "doOnlineUpdate()";
 		public const string doOnlineUpdateMethod_ = "doOnlineUpdate(timeout ";
 		public const string urlName_ = ", url ";
-		public const string metodEndeSign = ")";
+		public const string methodEndSign = ")";
 		public const string updateAndLoadNewDll = "update and load new dll ";
 		public const string updateAndLoadNewCurrentDll = "the current dll is already registered";
 		public const string updatingMetadataFile_ = "updating ";

@@ -9,7 +9,7 @@ namespace de.obtatra.groupchat.server
 
 	public class GroupChatRemoting
 	{
-		TcpServerChannel chnRermoting;
+		TcpServerChannel chnRemoting;
 
 
 		public GroupChatRemoting(Hashtable hshServiceSettings)
@@ -21,16 +21,16 @@ namespace de.obtatra.groupchat.server
 					// security with encryption
 					Hashtable props = new Hashtable ();
 					props[GroupChatConstants.HashTableChannelNameString] = (string)hshServiceSettings[GroupChatConstants.RemotingPortConstString];
-					props[GroupChatConstants.HashTableChannelSecrectKeyString] = (string)hshServiceSettings[GroupChatConstants.RemotingDotNetPasswordConstString];
+					props[GroupChatConstants.HashTableChannelSecretKeyString] = (string)hshServiceSettings[GroupChatConstants.RemotingDotNetPasswordConstString];
 
-					chnRermoting = new TcpServerChannel(props, new BinaryServerFormatterSinkProvider());
-					ChannelServices.RegisterChannel(chnRermoting);
+					chnRemoting = new TcpServerChannel(props, new BinaryServerFormatterSinkProvider());
+					ChannelServices.RegisterChannel(chnRemoting);
 				}
 				else
 				{
 					// security without encryption
-					chnRermoting = new TcpServerChannel(Convert.ToInt32((string)hshServiceSettings[GroupChatConstants.RemotingPortConstString]));
-					ChannelServices.RegisterChannel(chnRermoting);
+					chnRemoting = new TcpServerChannel(Convert.ToInt32((string)hshServiceSettings[GroupChatConstants.RemotingPortConstString]));
+					ChannelServices.RegisterChannel(chnRemoting);
 				}
 			
 				// register service on interface RemoteObject
@@ -40,7 +40,7 @@ namespace de.obtatra.groupchat.server
 
 		public void stopRemoting()
 		{
-			ChannelServices.UnregisterChannel(chnRermoting);
+			ChannelServices.UnregisterChannel(chnRemoting);
 		}
 	
 	}

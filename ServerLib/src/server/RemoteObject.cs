@@ -228,7 +228,7 @@ namespace de.obtatra.groupchat.server
 				}
 			}
 
-			this.intTimeToCheck = ulRU.getUpdateTimerInteval(this.cHeartBeat, this.intHeartBeat);
+			this.intTimeToCheck = ulRU.getUpdateTimerInterval(this.cHeartBeat, this.intHeartBeat);
 			this.intHbc = this.intTimeToCheck;
 
 			this.myTimer = new System.Timers.Timer();
@@ -296,7 +296,7 @@ namespace de.obtatra.groupchat.server
             {
                 // Timer steht auf 0 dann soll geprueft werden
                 ulRU.doOnlineUpdate(cRootPath, cGcLocalStoragePath);
-                intHbc = ulRU.getUpdateTimerInteval(cHeartBeat, intHeartBeat);
+                intHbc = ulRU.getUpdateTimerInterval(cHeartBeat, intHeartBeat);
                 intTimeToCheck = intHbc;
                 if (boolDebug)
                 {
@@ -306,7 +306,7 @@ namespace de.obtatra.groupchat.server
             else
             {
                 // Timer ist noch nicht ganz runter
-                intHbc = ulRU.getUpdateTimerInteval(cHeartBeat, intHeartBeat);
+                intHbc = ulRU.getUpdateTimerInterval(cHeartBeat, intHeartBeat);
                 intTimeToCheck = intHbc;
             }
 
@@ -333,12 +333,12 @@ namespace de.obtatra.groupchat.server
             rootKey.Close();
         }
 
-        string strDz = ulRU.getDllToLoad(cRootPath, cDllName);
+        string strDllToLoad = ulRU.getDllToLoad(cRootPath, cDllName);
 
-        if (cDllName != strDz)
+        if (cDllName != strDllToLoad)
         {
                            
-            cDllName = strDz;
+            cDllName = strDllToLoad;
             try
             {
                 _aObject = Assembly.LoadFrom(cRootPath + cDllName);
@@ -374,8 +374,7 @@ namespace de.obtatra.groupchat.server
 			catch (Exception E)
 			{
 				WriteError.writeError(cErr, "", E.Message, WriteError.Delivery.EventLog);
-				GroupChatException E1 = new GroupChatException(E.Message, cRoot);
-				throw E1;
+				throw new GroupChatException(E.Message, cRoot);
 			}
 		}
 
@@ -393,8 +392,7 @@ namespace de.obtatra.groupchat.server
 			catch (Exception E)
 			{
 				WriteError.writeError(cErr, "", E.Message, WriteError.Delivery.EventLog);
-				GroupChatException E1 = new GroupChatException(E.Message, cRoot);
-				throw E1;
+				throw new GroupChatException(E.Message, cRoot);
 			}
 		}
 
@@ -412,8 +410,7 @@ namespace de.obtatra.groupchat.server
 			catch (Exception E)
 			{
 				WriteError.writeError(cErr, "", E.Message, WriteError.Delivery.EventLog);
-				GroupChatException E1 = new GroupChatException(E.Message, cRoot);
-				throw E1;
+				throw new GroupChatException(E.Message, cRoot);
 			}
 		}
 
@@ -431,8 +428,7 @@ namespace de.obtatra.groupchat.server
 			catch (Exception E)
 			{
 				WriteError.writeError(cErr, "", E.Message, WriteError.Delivery.EventLog);
-				GroupChatException E1 = new GroupChatException(E.Message, cRoot);
-				throw E1;
+				throw new GroupChatException(E.Message, cRoot);
 			}
 		}
 
@@ -450,8 +446,7 @@ namespace de.obtatra.groupchat.server
         catch (Exception E)
         {
             WriteError.writeError(cErr, "", E.Message, WriteError.Delivery.EventLog);
-            GroupChatException E1 = new GroupChatException(E.Message, cRoot);
-            throw E1;
+            throw new GroupChatException(E.Message, cRoot);
         }
     }
 
@@ -469,8 +464,7 @@ namespace de.obtatra.groupchat.server
 			catch (Exception E)
 			{
 				WriteError.writeError(cErr, "", E.Message, WriteError.Delivery.EventLog);
-				GroupChatException E1 = new GroupChatException(E.Message, cRoot);
-				throw E1;
+				throw new GroupChatException(E.Message, cRoot);
 			}
 		}
 
@@ -488,8 +482,7 @@ namespace de.obtatra.groupchat.server
 			catch (Exception E)
 			{
 				WriteError.writeError(cErr, "", E.Message, WriteError.Delivery.EventLog);
-				GroupChatException E1 = new GroupChatException(E.Message, cRoot);
-				throw E1;
+				throw new GroupChatException(E.Message, cRoot);
 			}
 		}
 
@@ -507,8 +500,7 @@ namespace de.obtatra.groupchat.server
 			catch (Exception E)
 			{
 				WriteError.writeError(cErr, "", E.Message, WriteError.Delivery.EventLog);
-				GroupChatException E1 = new GroupChatException(E.Message, cRoot);
-				throw E1;
+				throw new GroupChatException(E.Message, cRoot);
 			}
 		}
 
@@ -526,8 +518,7 @@ namespace de.obtatra.groupchat.server
 			catch (Exception E)
 			{
 				WriteError.writeError(cErr, "", E.Message, WriteError.Delivery.EventLog);
-				GroupChatException E1 = new GroupChatException(E.Message, cRoot);
-				throw E1;
+				throw new GroupChatException(E.Message, cRoot);
 			}
 		}
 
@@ -545,8 +536,7 @@ namespace de.obtatra.groupchat.server
 			catch (Exception E)
 			{
 				WriteError.writeError(cErr, "", E.Message, WriteError.Delivery.EventLog);
-				GroupChatException E1 = new GroupChatException(E.Message, cRoot);
-				throw E1;
+				throw new GroupChatException(E.Message, cRoot);
 			}
 		}
 
@@ -564,8 +554,7 @@ namespace de.obtatra.groupchat.server
 			catch (Exception E)
 			{
 				WriteError.writeError(cErr, "", E.Message, WriteError.Delivery.EventLog);
-				GroupChatException E1 = new GroupChatException(E.Message, cRoot);
-				throw E1;
+				throw new GroupChatException(E.Message, cRoot);
 			}
 		}
 
@@ -583,8 +572,7 @@ namespace de.obtatra.groupchat.server
 			catch (Exception E)
 			{
 				WriteError.writeError(cErr, "", E.Message, WriteError.Delivery.EventLog);
-				GroupChatException E1 = new GroupChatException(E.Message, cRoot);
-				throw E1;
+				throw new GroupChatException(E.Message, cRoot);
 			}
 		}
 
@@ -602,8 +590,7 @@ namespace de.obtatra.groupchat.server
 			catch (Exception E)
 			{
 				WriteError.writeError(cErr, "", E.Message, WriteError.Delivery.EventLog);
-				GroupChatException E1 = new GroupChatException(E.Message, cRoot);
-				throw E1;
+				throw new GroupChatException(E.Message, cRoot);
 			}
 		}
 
@@ -621,8 +608,7 @@ namespace de.obtatra.groupchat.server
 			catch (Exception E)
 			{
 				WriteError.writeError(cErr, "", E.Message, WriteError.Delivery.EventLog);
-				GroupChatException E1 = new GroupChatException(E.Message, cRoot);
-				throw E1;
+				throw new GroupChatException(E.Message, cRoot);
 			}
 		}
 
@@ -640,8 +626,7 @@ namespace de.obtatra.groupchat.server
       catch (Exception E)
       {
         WriteError.writeError(cErr, "", E.Message, WriteError.Delivery.EventLog);
-        GroupChatException E1 = new GroupChatException(E.Message, cRoot);
-        throw E1;
+        throw new GroupChatException(E.Message, cRoot);
       }
     }
     
@@ -659,8 +644,7 @@ namespace de.obtatra.groupchat.server
       catch (Exception E)
       {
         WriteError.writeError(cErr, "", E.Message, WriteError.Delivery.EventLog);
-        GroupChatException E1 = new GroupChatException(E.Message, cRoot);
-        throw E1;
+        throw new GroupChatException(E.Message, cRoot);
       }
     }
     
@@ -679,8 +663,7 @@ namespace de.obtatra.groupchat.server
       catch (Exception E)
       {
         WriteError.writeError(cErr, "", E.Message, WriteError.Delivery.EventLog);
-        GroupChatException E1 = new GroupChatException(E.Message, cRoot);
-        throw E1;
+        throw new GroupChatException(E.Message, cRoot);
       }
     }
 
@@ -698,8 +681,7 @@ namespace de.obtatra.groupchat.server
       catch (Exception E)
       {
         WriteError.writeError(cErr, "", E.Message, WriteError.Delivery.EventLog);
-        GroupChatException E1 = new GroupChatException(E.Message, cRoot);
-        throw E1;
+        throw new GroupChatException(E.Message, cRoot);
       }
     }
 
@@ -717,8 +699,7 @@ namespace de.obtatra.groupchat.server
         catch (Exception E)
         {
             WriteError.writeError(cErr, "", E.Message, WriteError.Delivery.EventLog);
-            GroupChatException E1 = new GroupChatException(E.Message, cRoot);
-            throw E1;
+            throw new GroupChatException(E.Message, cRoot);
         }
     }
 
@@ -744,8 +725,7 @@ namespace de.obtatra.groupchat.server
       catch (Exception E)
       {
         WriteError.writeError(cErr, "", E.Message, WriteError.Delivery.EventLog);
-        GroupChatException E1 = new GroupChatException(E.Message, cRoot);
-        throw E1;
+        throw new GroupChatException(E.Message, cRoot);
       }
 		}
     
@@ -764,8 +744,7 @@ namespace de.obtatra.groupchat.server
       catch (Exception E)
       {
         WriteError.writeError(cErr, "", E.Message, WriteError.Delivery.EventLog);
-        GroupChatException E1 = new GroupChatException(E.Message, cRoot);
-        throw E1;
+        throw new GroupChatException(E.Message, cRoot);
       }
 		}
     
@@ -784,8 +763,7 @@ namespace de.obtatra.groupchat.server
       catch (Exception E)
       {
         WriteError.writeError(cErr, "", E.Message, WriteError.Delivery.EventLog);
-        GroupChatException E1 = new GroupChatException(E.Message, cRoot);
-        throw E1;
+        throw new GroupChatException(E.Message, cRoot);
       }
 		}
     
@@ -804,8 +782,7 @@ namespace de.obtatra.groupchat.server
       catch (Exception E)
       {
         WriteError.writeError(cErr, "", E.Message, WriteError.Delivery.EventLog);
-        GroupChatException E1 = new GroupChatException(E.Message, cRoot);
-        throw E1;
+        throw new GroupChatException(E.Message, cRoot);
       }
 		}
 
@@ -834,8 +811,7 @@ namespace de.obtatra.groupchat.server
 			catch (Exception E)
 			{
 				WriteError.writeError(cErr, "", E.Message, WriteError.Delivery.EventLog);
-				GroupChatException E1 = new GroupChatException(E.Message, cRoot);
-				throw E1;
+				throw new GroupChatException(E.Message, cRoot);
 			}
 
 			return false;
@@ -856,8 +832,7 @@ namespace de.obtatra.groupchat.server
       catch (Exception E)
       {
         WriteError.writeError(cErr, "", E.Message, WriteError.Delivery.EventLog);
-        GroupChatException E1 = new GroupChatException(E.Message, cRoot);
-        throw E1;
+        throw new GroupChatException(E.Message, cRoot);
       }
 		}
     
@@ -876,8 +851,7 @@ namespace de.obtatra.groupchat.server
       catch (Exception E)
       {
         WriteError.writeError(cErr, "", E.Message, WriteError.Delivery.EventLog);
-        GroupChatException E1 = new GroupChatException(E.Message, cRoot);
-        throw E1;
+        throw new GroupChatException(E.Message, cRoot);
       }
 		}
 
@@ -896,8 +870,7 @@ namespace de.obtatra.groupchat.server
       catch (Exception E)
       {
         WriteError.writeError(cErr, "", E.Message, WriteError.Delivery.EventLog);
-        GroupChatException E1 = new GroupChatException(E.Message, cRoot);
-        throw E1;
+        throw new GroupChatException(E.Message, cRoot);
       }
 		}
 
@@ -916,8 +889,7 @@ namespace de.obtatra.groupchat.server
       catch (Exception E)
       {
         WriteError.writeError(cErr, "", E.Message, WriteError.Delivery.EventLog);
-        GroupChatException E1 = new GroupChatException(E.Message, cRoot);
-        throw E1;
+        throw new GroupChatException(E.Message, cRoot);
       }
 		}
 
@@ -936,8 +908,7 @@ namespace de.obtatra.groupchat.server
       catch (Exception E)
       {
         WriteError.writeError(cErr, "", E.Message, WriteError.Delivery.EventLog);
-        GroupChatException E1 = new GroupChatException(E.Message, cRoot);
-        throw E1;
+        throw new GroupChatException(E.Message, cRoot);
       }
 		}
 
@@ -957,8 +928,7 @@ namespace de.obtatra.groupchat.server
       catch (Exception E)
       {
         WriteError.writeError(cErr, "", E.Message, WriteError.Delivery.EventLog);
-        GroupChatException E1 = new GroupChatException(E.Message, cRoot);
-        throw E1;
+        throw new GroupChatException(E.Message, cRoot);
       }
     }
     
@@ -978,8 +948,7 @@ namespace de.obtatra.groupchat.server
       catch (Exception E)
       {
         WriteError.writeError(cErr, "", E.Message, WriteError.Delivery.EventLog);
-        GroupChatException E1 = new GroupChatException(E.Message, cRoot);
-        throw E1;
+        throw new GroupChatException(E.Message, cRoot);
       }
     }
     
@@ -998,8 +967,7 @@ namespace de.obtatra.groupchat.server
       catch (Exception E)
       {
         WriteError.writeError(cErr, "", E.Message, WriteError.Delivery.EventLog);
-        GroupChatException E1 = new GroupChatException(E.Message, cRoot);
-        throw E1;
+        throw new GroupChatException(E.Message, cRoot);
       }
     }
     
@@ -1018,8 +986,7 @@ namespace de.obtatra.groupchat.server
       catch (Exception E)
       {
         WriteError.writeError(cErr, "", E.Message, WriteError.Delivery.EventLog);
-        GroupChatException E1 = new GroupChatException(E.Message, cRoot);
-        throw E1;
+        throw new GroupChatException(E.Message, cRoot);
       }
     }
 
@@ -1038,8 +1005,7 @@ namespace de.obtatra.groupchat.server
       catch (Exception E)
       {
         WriteError.writeError(cErr, "", E.Message, WriteError.Delivery.EventLog);
-        GroupChatException E1 = new GroupChatException(E.Message, cRoot);
-        throw E1;
+        throw new GroupChatException(E.Message, cRoot);
       }
 		}
 
@@ -1058,8 +1024,7 @@ namespace de.obtatra.groupchat.server
       catch (Exception E)
       {
         WriteError.writeError(cErr, "", E.Message, WriteError.Delivery.EventLog);
-        GroupChatException E1 = new GroupChatException(E.Message, cRoot);
-        throw E1;
+        throw new GroupChatException(E.Message, cRoot);
       }
 		}
 
@@ -1078,8 +1043,7 @@ namespace de.obtatra.groupchat.server
       catch (Exception E)
       {
         WriteError.writeError(cErr, "", E.Message, WriteError.Delivery.EventLog);
-        GroupChatException E1 = new GroupChatException(E.Message, cRoot);
-        throw E1;
+        throw new GroupChatException(E.Message, cRoot);
       }
 		}
 
@@ -1098,8 +1062,7 @@ namespace de.obtatra.groupchat.server
       catch (Exception E)
       {
         WriteError.writeError(cErr, "", E.Message, WriteError.Delivery.EventLog);
-        GroupChatException E1 = new GroupChatException(E.Message, cRoot);
-        throw E1;
+        throw new GroupChatException(E.Message, cRoot);
       }
 		}
 
@@ -1118,8 +1081,7 @@ namespace de.obtatra.groupchat.server
       catch (Exception E)
       {
         WriteError.writeError(cErr, "", E.Message, WriteError.Delivery.EventLog);
-        GroupChatException E1 = new GroupChatException(E.Message, cRoot);
-        throw E1;
+        throw new GroupChatException(E.Message, cRoot);
       }
 		}
 
@@ -1138,8 +1100,7 @@ namespace de.obtatra.groupchat.server
       catch (Exception E)
       {
         WriteError.writeError(cErr, "", E.Message, WriteError.Delivery.EventLog);
-        GroupChatException E1 = new GroupChatException(E.Message, cRoot);
-        throw E1;
+        throw new GroupChatException(E.Message, cRoot);
       }
 		}
 
@@ -1159,8 +1120,7 @@ namespace de.obtatra.groupchat.server
       catch (Exception E)
       {
         WriteError.writeError(cErr, "", E.Message, WriteError.Delivery.EventLog);
-        GroupChatException E1 = new GroupChatException(E.Message, cRoot);
-        throw E1;
+        throw new GroupChatException(E.Message, cRoot);
       }
 		}
 
@@ -1179,8 +1139,7 @@ namespace de.obtatra.groupchat.server
       catch (Exception E)
       {
         WriteError.writeError(cErr, "", E.Message, WriteError.Delivery.EventLog);
-        GroupChatException E1 = new GroupChatException(E.Message, cRoot);
-        throw E1;
+        throw new GroupChatException(E.Message, cRoot);
       }
 		}
 
@@ -1199,8 +1158,7 @@ namespace de.obtatra.groupchat.server
       catch (Exception E)
       {
         WriteError.writeError(cErr, "", E.Message, WriteError.Delivery.EventLog);
-        GroupChatException E1 = new GroupChatException(E.Message, cRoot);
-        throw E1;
+        throw new GroupChatException(E.Message, cRoot);
       }
 		}
 
@@ -1219,8 +1177,7 @@ namespace de.obtatra.groupchat.server
       catch (Exception E)
       {
         WriteError.writeError(cErr, "", E.Message, WriteError.Delivery.EventLog);
-        GroupChatException E1 = new GroupChatException(E.Message, cRoot);
-        throw E1;
+        throw new GroupChatException(E.Message, cRoot);
       }
 		}
 
@@ -1240,8 +1197,7 @@ namespace de.obtatra.groupchat.server
       catch (Exception E)
       {
         WriteError.writeError(cErr, "", E.Message, WriteError.Delivery.EventLog);
-        GroupChatException E1 = new GroupChatException(E.Message, cRoot);
-        throw E1;
+        throw new GroupChatException(E.Message, cRoot);
       }
     }
     
@@ -1260,8 +1216,7 @@ namespace de.obtatra.groupchat.server
       catch (Exception E)
       {
         WriteError.writeError(cErr, "", E.Message, WriteError.Delivery.EventLog);
-        GroupChatException E1 = new GroupChatException(E.Message, cRoot);
-        throw E1;
+        throw new GroupChatException(E.Message, cRoot);
       }
     }
 
@@ -1280,8 +1235,7 @@ namespace de.obtatra.groupchat.server
       catch (Exception E)
       {
         WriteError.writeError(cErr, "", E.Message, WriteError.Delivery.EventLog);
-        GroupChatException E1 = new GroupChatException(E.Message, cRoot);
-        throw E1;
+        throw new GroupChatException(E.Message, cRoot);
       }
     }
 
@@ -1300,8 +1254,7 @@ namespace de.obtatra.groupchat.server
       catch (Exception E)
       {
         WriteError.writeError(cErr, "", E.Message, WriteError.Delivery.EventLog);
-        GroupChatException E1 = new GroupChatException(E.Message, cRoot);
-        throw E1;
+        throw new GroupChatException(E.Message, cRoot);
       }
     }
 
@@ -1320,8 +1273,7 @@ namespace de.obtatra.groupchat.server
       catch (Exception E)
       {
         WriteError.writeError(cErr, "", E.Message, WriteError.Delivery.EventLog);
-        GroupChatException E1 = new GroupChatException(E.Message, cRoot);
-        throw E1;
+        throw new GroupChatException(E.Message, cRoot);
       }
     }
 
@@ -1340,8 +1292,7 @@ namespace de.obtatra.groupchat.server
       catch (Exception E)
       {
         WriteError.writeError(cErr, "", E.Message, WriteError.Delivery.EventLog);
-        GroupChatException E1 = new GroupChatException(E.Message, cRoot);
-        throw E1;
+        throw new GroupChatException(E.Message, cRoot);
       }
     }
 
@@ -1360,8 +1311,7 @@ namespace de.obtatra.groupchat.server
       catch (Exception E)
       {
         WriteError.writeError(cErr, "", E.Message, WriteError.Delivery.EventLog);
-        GroupChatException E1 = new GroupChatException(E.Message, cRoot);
-        throw E1;
+        throw new GroupChatException(E.Message, cRoot);
       }
     }
 
@@ -1380,8 +1330,7 @@ namespace de.obtatra.groupchat.server
       catch (Exception E)
       {
         WriteError.writeError(cErr, "", E.Message, WriteError.Delivery.EventLog);
-        GroupChatException E1 = new GroupChatException(E.Message, cRoot);
-        throw E1;
+        throw new GroupChatException(E.Message, cRoot);
       }
     }
 
@@ -1400,8 +1349,7 @@ namespace de.obtatra.groupchat.server
 			catch (Exception E)
 			{
 				WriteError.writeError(cErr, "", E.Message, WriteError.Delivery.EventLog);
-				GroupChatException E1 = new GroupChatException(E.Message, cRoot);
-				throw E1;
+				throw new GroupChatException(E.Message, cRoot);
 			}
 		}
 
@@ -1419,8 +1367,7 @@ namespace de.obtatra.groupchat.server
         catch (Exception E)
         {
             WriteError.writeError(cErr, "", E.Message, WriteError.Delivery.EventLog);
-            GroupChatException E1 = new GroupChatException(E.Message, cRoot);
-            throw E1;
+            throw new GroupChatException(E.Message, cRoot);
         }
     }
 

@@ -17,7 +17,7 @@ namespace de.obtatra.groupchat.server
 	{
 		public static string localXmlName =	GroupChatConstants.updateXmlFileName;
 		public static string strDBSchemaUpdate = GroupChatConstants.DBSchemaUpdate;
-		protected string UpdateSuffix = GroupChatConstants.allg;
+		protected string UpdateSuffix = GroupChatConstants.updateFeedFileName;
 
 		public UpdateLogic()
 		{
@@ -35,7 +35,7 @@ namespace de.obtatra.groupchat.server
 			XmlTextReader reader = null;
 			string currentLoadableDll = null;
 			string i_dllName = null;
-			int XmlParseErrorValve = 0;
+			int intElementsRead = 0;
 			long i_dllNameVersion = 0;
 			long tempFirstDllVersionID = 0;
 			try
@@ -50,26 +50,26 @@ namespace de.obtatra.groupchat.server
 						{
 							reader.Read();
 							i_dllName = reader.Value;
-							XmlParseErrorValve += 1;
+							intElementsRead += 1;
 						}
 						else if (reader.Name == GroupChatConstants.TimeStampConstString)
 						{
 							reader.Read();
-							XmlParseErrorValve += 1;
+							intElementsRead += 1;
 						}
 						else if (reader.Name == GroupChatConstants.VersionConstString)
 						{
 							reader.Read();
 							i_dllNameVersion = Convert.ToInt64(reader.Value);
-							XmlParseErrorValve += 1;
+							intElementsRead += 1;
 						}
 						else
 						{
 							reader.Read();
-							XmlParseErrorValve += 1;
+							intElementsRead += 1;
 						}
 
-						if (XmlParseErrorValve == 4)
+						if (intElementsRead == 4)
 						{
 							
 							if (i_dllNameVersion > tempFirstDllVersionID)
@@ -82,7 +82,7 @@ namespace de.obtatra.groupchat.server
 								}
 							}
 							
-							XmlParseErrorValve = 0;
+							intElementsRead = 0;
 						}
 							
 						
@@ -115,7 +115,7 @@ namespace de.obtatra.groupchat.server
 
 		}
 
-		public long getUpdateTimerInteval(string strUpdateInterval,long intRemainingTimerVal)
+		public long getUpdateTimerInterval(string strUpdateInterval,long intRemainingTimerVal)
 		{
 			long dwInterval = -1000000;
 			strUpdateInterval = strUpdateInterval.Trim();
@@ -155,7 +155,7 @@ namespace de.obtatra.groupchat.server
 			StreamReader xmlReader = null;
 			XmlTextReader reader = null;
 			string evalString = null;
-			int XmlParseErrorValve = 0;
+			int intElementsRead = 0;
 			try
 			{
 				xmlReader = new StreamReader(strInstalldir + localXmlName);
@@ -168,25 +168,25 @@ namespace de.obtatra.groupchat.server
 						{
 							reader.Read();
 							evalString = reader.Value;
-							XmlParseErrorValve +=1;
+							intElementsRead +=1;
 						}
 						else if (reader.Name == GroupChatConstants.TimeStampConstString)
 						{
 							reader.Read();
-							XmlParseErrorValve +=1;
+							intElementsRead +=1;
 						}
 						else if (reader.Name == GroupChatConstants.VersionConstString)
 						{
 							reader.Read();
-							XmlParseErrorValve +=1;
+							intElementsRead +=1;
 						}
 						else
 						{
 							reader.Read();
-							XmlParseErrorValve += 1;
+							intElementsRead += 1;
 						}
 						
-						if (XmlParseErrorValve == 4)
+						if (intElementsRead == 4)
 						{
 							if (evalString == aktDll)
 							{
@@ -194,7 +194,7 @@ namespace de.obtatra.groupchat.server
 								reader.Close();
 								return false;
 							}
-							XmlParseErrorValve = 0;
+							intElementsRead = 0;
 						}
 						
 					}
@@ -205,8 +205,8 @@ namespace de.obtatra.groupchat.server
 			}
 			catch (Exception e)
 			{
-				WriteError.writeError(GroupChatConstants.mainClassName_,GroupChatConstants.checkSetupForCurrentUpdateMethod_
-									+ localXmlName + GroupChatConstants.metodEndeSign,
+				WriteError.writeError(GroupChatConstants.mainClassName_,GroupChatConstants.isNotRegisteredMethod_
+									+ localXmlName + GroupChatConstants.methodEndSign,
 										e.Message,WriteError.Delivery.both);
 				try
 				{
@@ -278,7 +278,7 @@ namespace de.obtatra.groupchat.server
 				WriteError.writeError(GroupChatConstants.mainClassName_,GroupChatConstants.doOnlineUpdateMethod_
 					+ Convert.ToString(request.Timeout) + GroupChatConstants.urlName_
 					+ UpdateUrl  
-					+ UpdateSuffix + GroupChatConstants.metodEndeSign,
+					+ UpdateSuffix + GroupChatConstants.methodEndSign,
 					e.Message,WriteError.Delivery.both);
 				Console.WriteLine();
 			
@@ -300,7 +300,7 @@ namespace de.obtatra.groupchat.server
 			if (i_name != null && !IsPlainFileName(i_name))
 			{
 				WriteError.writeError(GroupChatConstants.mainClassName_,GroupChatConstants.doOnlineUpdateMethod_
-					+ GroupChatConstants.updateAndLoadNewDll + i_name + GroupChatConstants.metodEndeSign,
+					+ GroupChatConstants.updateAndLoadNewDll + i_name + GroupChatConstants.methodEndSign,
 					"Module name is not a plain file name.",WriteError.Delivery.both);
 				return;
 			}
@@ -323,7 +323,7 @@ namespace de.obtatra.groupchat.server
 				catch (Exception e)
 				{
 					WriteError.writeError(GroupChatConstants.mainClassName_,GroupChatConstants.doOnlineUpdateMethod_
-						+ GroupChatConstants.updateAndLoadNewDll + i_name + GroupChatConstants.metodEndeSign,
+						+ GroupChatConstants.updateAndLoadNewDll + i_name + GroupChatConstants.methodEndSign,
 						e.Message,WriteError.Delivery.both);
 					// a module that is not there is not registered
 					return;
@@ -338,8 +338,8 @@ namespace de.obtatra.groupchat.server
 					string strXmlAppend = GroupChatConstants.xmlRootStartElement 
 						+ i_name + GroupChatConstants.xmlRootMidEnd
 						+ DateTime.Now.Ticks.ToString() + GroupChatConstants.xmlRootAfterMidEnd
-						+ i_timeStamp + GroupChatConstants.xmlRootAftermidEnd
-						+ Convert.ToString(i_Version) +  GroupChatConstants.xmlRooEnd;
+						+ i_timeStamp + GroupChatConstants.xmlRootBeforeEnd
+						+ Convert.ToString(i_Version) +  GroupChatConstants.xmlRootEnd;
 					XmlDocumentFragment xDocFrag = xmlDoc.CreateDocumentFragment();
 					xDocFrag.InnerXml = strXmlAppend;
 					xmlDoc.DocumentElement.AppendChild(xDocFrag);
@@ -348,7 +348,7 @@ namespace de.obtatra.groupchat.server
 				catch (Exception e)
 				{
 					WriteError.writeError(GroupChatConstants.mainClassName_,GroupChatConstants.doOnlineUpdateMethod_
-						+ GroupChatConstants.updatingMetadataFile_ + localXmlName + GroupChatConstants.metodEndeSign,
+						+ GroupChatConstants.updatingMetadataFile_ + localXmlName + GroupChatConstants.methodEndSign,
 						e.Message,WriteError.Delivery.both);
 				}
 
