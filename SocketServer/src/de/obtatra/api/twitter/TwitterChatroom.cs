@@ -15,13 +15,13 @@ namespace de.obtatra.api.twitter
     public class TwitterChatroom
     {
         private TwitterClient _objTwitterAPI = new TwitterClient();
-        private bool _bluActivateFullSync = true;
+        private bool _bolActivateFullSync = true;
         public string strRoom, strUsername;
         private string _strPassword;
         private DBConnection _objServerDB;
         public delegate void NewTwitterReply(TwitterChatroom objTwitterChatRoom, string strFromTwitterUser, string strMessage);
         public event NewTwitterReply OnNewTwitterReply;
-        private Hashtable _hashServers;
+        private Hashtable _hashFollowers;
         private Hashtable _hashFriends;
         private Timer _objTimer = null;
         private Timer _objTimerFullSync = null;
@@ -52,20 +52,20 @@ namespace de.obtatra.api.twitter
         /// </summary>
         private void loadFollowersList()
         {
-            _hashServers = new Hashtable();
+            _hashFollowers = new Hashtable();
 
-            List<object> lstFriendsDesFreakUp = _objTwitterAPI.getFollowers(strUsername, _strPassword);
+            List<object> lstFollowers = _objTwitterAPI.getFollowers(strUsername, _strPassword);
 
-            if (lstFriendsDesFreakUp != null)
+            if (lstFollowers != null)
             {
-                for (int i = 0; i < lstFriendsDesFreakUp.Count; i++)
+                for (int i = 0; i < lstFollowers.Count; i++)
                 {
-                    Dictionary<string, object> dict = (Dictionary<string, object>) lstFriendsDesFreakUp[i];
+                    Dictionary<string, object> dict = (Dictionary<string, object>) lstFollowers[i];
 
                     string strFollower = (string) dict["screen_name"];
-                    long lngNextCursor = (long) dict["id"];
+                    long lngUserID = (long) dict["id"];
 
-                    _hashServers.Add(strFollower, lngNextCursor);
+                    _hashFollowers.Add(strFollower, lngUserID);
                 }
             }
         }
@@ -74,18 +74,18 @@ namespace de.obtatra.api.twitter
         {
             _hashFriends = new Hashtable();
 
-            List<object> lstFriendsDesFreakUp = _objTwitterAPI.getFriends(strUsername, _strPassword);
+            List<object> lstFriends = _objTwitterAPI.getFriends(strUsername, _strPassword);
 
-            if (lstFriendsDesFreakUp != null)
+            if (lstFriends != null)
             {
-                for (int i = 0; i < lstFriendsDesFreakUp.Count; i++)
+                for (int i = 0; i < lstFriends.Count; i++)
                 {
-                    Dictionary<string, object> dict = (Dictionary<string, object>) lstFriendsDesFreakUp[i];
+                    Dictionary<string, object> dict = (Dictionary<string, object>) lstFriends[i];
 
-                    string strFollower = (string) dict["screen_name"];
-                    long lngNextCursor = (long) dict["id"];
+                    string strFriend = (string) dict["screen_name"];
+                    long lngUserID = (long) dict["id"];
 
-                    _hashFriends.Add(strFollower, lngNextCursor);
+                    _hashFriends.Add(strFriend, lngUserID);
                 }
             }
         }
@@ -104,7 +104,7 @@ namespace de.obtatra.api.twitter
         /// </summary>
         public void runTwitterRoom(int intIntervalInSecs)
         {
-            _bluActivateFullSync = true;
+            _bolActivateFullSync = true;
             enableTwitterTimer(intIntervalInSecs);
         }
 
@@ -175,7 +175,7 @@ namespace de.obtatra.api.twitter
                 loadFriendsList();
 
             // Step 1: Falls Follower nicht friend -> folgen
-            foreach(string strFollower in _hashServers.Keys)
+            foreach(string strFollower in _hashFollowers.Keys)
             {
                 // Only followers missing from the friends table are followed. Adding them to the
                 // table keeps later calls from following them again.
@@ -183,9 +183,9 @@ namespace de.obtatra.api.twitter
                 if (objFollowingTime == null)
                 {
                     // follow
-                    long lngNextCursor = (long)_hashServers[strFollower];
-                    _objTwitterAPI.followUser(strUsername, _strPassword, strFollower, lngNextCursor);
-                    _hashFriends.Add(strFollower, lngNextCursor);
+                    long lngUserID = (long)_hashFollowers[strFollower];
+                    _objTwitterAPI.followUser(strUsername, _strPassword, strFollower, lngUserID);
+                    _hashFriends.Add(strFollower, lngUserID);
                 }
             }
 
@@ -202,7 +202,7 @@ namespace de.obtatra.api.twitter
             _objTimer.Enabled = false;
 
             // The first tick after runTwitterRoom does the full sync.
-            if (_bluActivateFullSync)
+            if (_bolActivateFullSync)
             {
                 try
                 {
@@ -210,7 +210,7 @@ namespace de.obtatra.api.twitter
 
                     // Cleared only after the sync succeeds, so a failed sync is tried again on the
                     // next tick.
-                    _bluActivateFullSync = false;
+                    _bolActivateFullSync = false;
                 }
                 catch (Exception) {
                     fallBackProcedure();
@@ -218,16 +218,16 @@ namespace de.obtatra.api.twitter
             }
 
             // Step 1: Get API Replies
-            List<object> lstRepliesTodayDesFreakUp = null;
+            List<object> lstReplies = null;
             try
             {
                 if (_objTwitterAPI._strLastReply == null)
                 {
-                    lstRepliesTodayDesFreakUp = _objTwitterAPI.getAllReplies(strUsername, _strPassword);
+                    lstReplies = _objTwitterAPI.getAllReplies(strUsername, _strPassword);
                 }
                 else
                 {
-                    lstRepliesTodayDesFreakUp = _objTwitterAPI.getAllRepliesSinceID(strUsername, _strPassword, _objTwitterAPI._strLastReply);
+                    lstReplies = _objTwitterAPI.getAllRepliesSinceID(strUsername, _strPassword, _objTwitterAPI._strLastReply);
                 }
             }
             catch (Exception)
@@ -237,16 +237,16 @@ namespace de.obtatra.api.twitter
 
             try
             {
-                if (lstRepliesTodayDesFreakUp != null && lstRepliesTodayDesFreakUp.Count > 0)
+                if (lstReplies != null && lstReplies.Count > 0)
                 {
                     // Step 2: Set new last_id in api-object and wirte new one into db
-                    _objTwitterAPI._strLastReply = (string)((Dictionary<string, object>) lstRepliesTodayDesFreakUp[0])["id_str"];
+                    _objTwitterAPI._strLastReply = (string)((Dictionary<string, object>) lstReplies[0])["id_str"];
                     _objServerDB.updateTwitterLastReply(strRoom, _objTwitterAPI._strLastReply);
 
                     // Walk backwards so replies reach the room oldest first.
-                    for (int i = lstRepliesTodayDesFreakUp.Count - 1; i >= 0; i--)
+                    for (int i = lstReplies.Count - 1; i >= 0; i--)
                     {
-                        Dictionary<string, object> currentReply = (Dictionary<string, object>) lstRepliesTodayDesFreakUp[i];
+                        Dictionary<string, object> currentReply = (Dictionary<string, object>) lstReplies[i];
 
                         string strFromTwitterUser = (string)((Dictionary<string, object>)currentReply["user"])["screen_name"];
                         string strCurrentReply = (string)currentReply["text"];
@@ -268,7 +268,7 @@ namespace de.obtatra.api.twitter
 
                     // More followers reported than were loaded means new ones arrived. They are
                     // followed using the cached friends table.
-                    if (_objTwitterAPI._cntFollowers > _hashServers.Count)
+                    if (_objTwitterAPI._cntFollowers > _hashFollowers.Count)
                         syncAllFollowersWithFriends(false);
                 }
             }

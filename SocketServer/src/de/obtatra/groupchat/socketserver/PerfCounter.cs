@@ -16,23 +16,7 @@ namespace de.obtatra.groupchat.socketserver
     /// </summary>
     public class PerfCounter
     {
-        private PerfCounter.WriteErrorEvent _OnWriteErrorEvent;
-
-        public event PerfCounter.WriteErrorEvent OnWriteErrorEvent
-        {
-            // Synchronized locks on this instance, so subscribers added or removed from different
-            // threads do not overwrite each other's combined delegate.
-            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
-            add
-            {
-                this._OnWriteErrorEvent = (PerfCounter.WriteErrorEvent)System.Delegate.Combine(this._OnWriteErrorEvent, value);
-            }
-            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
-            remove
-            {
-                this._OnWriteErrorEvent = (PerfCounter.WriteErrorEvent)System.Delegate.Remove(this._OnWriteErrorEvent, value);
-            }
-        }
+        public event PerfCounter.WriteErrorEvent OnWriteErrorEvent;
 
         public delegate void ErrorClass(string strUsername, string strSocketHash);
 
@@ -257,7 +241,7 @@ namespace de.obtatra.groupchat.socketserver
             }
             catch (Exception ex)
             {
-                PerfCounter.WriteErrorEvent objWriteErrorEvent = _OnWriteErrorEvent;
+                PerfCounter.WriteErrorEvent objWriteErrorEvent = OnWriteErrorEvent;
                 if (objWriteErrorEvent != null)
                 {
                     objWriteErrorEvent(

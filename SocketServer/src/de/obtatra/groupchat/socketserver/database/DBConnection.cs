@@ -60,7 +60,6 @@ namespace de.obtatra.groupchat.socketserver.database
             // here open it first, so it stays open until their finally block runs.
             NpgsqlDataAdapter oda = new NpgsqlDataAdapter(strSQL, cnnDB);
             oda.Fill(ds);
-            oda = null;
             return ds;
         }
 
@@ -73,7 +72,6 @@ namespace de.obtatra.groupchat.socketserver.database
             DataSet ds = new DataSet();
             NpgsqlDataAdapter oda = new NpgsqlDataAdapter(cmdSQL);
             oda.Fill(ds);
-            oda = null;
             return ds;
         }
 
@@ -1276,7 +1274,6 @@ namespace de.obtatra.groupchat.socketserver.database
 				DataSet ds = new DataSet();
 				NpgsqlDataAdapter oda = new NpgsqlDataAdapter(cmdSQL);
 				oda.Fill(ds);
-				oda = null;
 
 				GCVideo server = new GCVideo();
 				// Only the first column is tested for null. When it is null, the returned GCVideo
