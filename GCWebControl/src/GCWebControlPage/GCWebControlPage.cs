@@ -183,24 +183,24 @@ namespace de.obtatra.groupchat.GCWebControlPage
 		{
 			try
 			{
-				RegistryKey RegCUser =Registry.LocalMachine.OpenSubKey("Software"); 
-				RegistryKey RegKCUserGroupChat = RegCUser.OpenSubKey("GroupChat_Server");
+				RegistryKey RegKSoftware =Registry.LocalMachine.OpenSubKey("Software"); 
+				RegistryKey RegKGroupChat = RegKSoftware.OpenSubKey("GroupChat_Server");
 
 				// Only the ports are configurable. The admin connection always targets the local
 				// machine.
 				strAdminHost = "localhost";
 
-				intChatPort = Convert.ToInt32(RegKCUserGroupChat.GetValue("strjabberport").ToString());
-				intAdminPort = Convert.ToInt32(RegKCUserGroupChat.GetValue("strtcpport").ToString());
+				intChatPort = Convert.ToInt32(RegKGroupChat.GetValue("strjabberport").ToString());
+				intAdminPort = Convert.ToInt32(RegKGroupChat.GetValue("strtcpport").ToString());
 				
-				strLangKey = RegKCUserGroupChat.GetValue("LangKey").ToString();
+				strLangKey = RegKGroupChat.GetValue("LangKey").ToString();
 				
-				RegCUser.Close();
-				RegKCUserGroupChat.Close();
+				RegKSoftware.Close();
+				RegKGroupChat.Close();
 
 				// This must run before LoadSettings. It sets the thread culture and rm, which the
 				// labels, validators and alt texts read.
-				GetRessources();
+				GetResources();
 
 				LoadSettings();
 			}
@@ -375,8 +375,8 @@ namespace de.obtatra.groupchat.GCWebControlPage
 			obj = new GroupChatClient(strAdminHost, intAdminPort, ProtocolType.XML);
 
 			txbAuthTimeout.Text = obj.getAuthTimeout().ToString();
-			txbJidDomain.Text = obj.getJidDomain().ToString();
-			Session.Add("JidDomain", obj.getJidDomain().ToString());
+			txbJidDomain.Text = obj.getJidDomain();
+			Session.Add("JidDomain", obj.getJidDomain());
 
 			cbxS2S.Checked	= obj.isS2SAllowed();
 			if(obj.isS2SAllowed())
@@ -421,14 +421,12 @@ namespace de.obtatra.groupchat.GCWebControlPage
 				roomTable.Columns.Add("RoomEnabled");
 				roomTable.Columns.Add("RoomMaxUser");
 
-				GCRoom room = new GCRoom();
-				ArrayList	arrRoomList = new ArrayList();
-				arrRoomList = obj.getRoomList();
+				ArrayList	arrRoomList = obj.getRoomList();
 
 				//fill datatable with values
 				for (int i = 0; i < arrRoomList.Count ; i++)
 				{
-					room = (de.obtatra.groupchat.gcconfig.GCRoom) arrRoomList[i];
+					GCRoom room = (GCRoom) arrRoomList[i];
 					
 					object[] objarr = new object[4];
 					objarr[0] = Server.HtmlEncode(room.strRoomName);
@@ -441,8 +439,6 @@ namespace de.obtatra.groupchat.GCWebControlPage
 					roomTable.Rows.Add(objarr);
 				}
 				// Any failure while loading leaves the grid as it was bound before.
-				room = null;
-				arrRoomList = null;
 
 				dgRooms.DataSource = roomTable;
 				dgRooms.DataBind();
@@ -461,9 +457,6 @@ namespace de.obtatra.groupchat.GCWebControlPage
 		{
 			obj = new GroupChatClient(strAdminHost, intAdminPort, ProtocolType.XML);
 
-			ArrayList roomAffiliations	= new ArrayList();
-			ArrayList arrUsers					= new ArrayList();
-
 			DataTable moderatorTable		= new DataTable();
 			DataTable outcastTable			= new DataTable();
 			DataTable occupantTable			= new DataTable();
@@ -477,11 +470,11 @@ namespace de.obtatra.groupchat.GCWebControlPage
 			occupantTable.Columns.Add("JID");
 
 			// selected room
-			roomAffiliations = obj.getRoomAffiliation(this.ViewState["selectedRoom"].ToString());
+			ArrayList roomAffiliations = obj.getRoomAffiliation(this.ViewState["selectedRoom"].ToString());
 
 			//create online user list
 			//get all available users
-			arrUsers = obj.getUsers();
+			ArrayList arrUsers = obj.getUsers();
 
 			for (int i=0; i < arrUsers.Count; i++)
 			{
@@ -493,10 +486,9 @@ namespace de.obtatra.groupchat.GCWebControlPage
 			}
 
 			// fill room affiliations in appropriate table
-			GCRoomAffiliation afil = new GCRoomAffiliation();
 			for (int i = 0; i < roomAffiliations.Count ; i++)
 			{
-				afil = (de.obtatra.groupchat.gcconfig.GCRoomAffiliation) roomAffiliations[i];
+				GCRoomAffiliation afil = (GCRoomAffiliation) roomAffiliations[i];
 				
 				object[] newRow = new object[2];
 				newRow[0] = Server.HtmlEncode(afil.strJID);
@@ -630,8 +622,6 @@ namespace de.obtatra.groupchat.GCWebControlPage
 					// rooms the server currently holds.
 					getRoomData();
 					
-					strAdminHost = strAdminHost; 
-					intAdminPort = intAdminPort;
 
 					//get adminserver information
 					obj = new GroupChatClient(strAdminHost, intAdminPort, ProtocolType.XML);
@@ -715,8 +705,6 @@ namespace de.obtatra.groupchat.GCWebControlPage
 		{
 			try 
 			{
-				strAdminHost = strAdminHost; 
-				intAdminPort = intAdminPort;
 
 				//get adminserver information
 				obj = new GroupChatClient(strAdminHost, intAdminPort, ProtocolType.XML);
@@ -747,11 +735,10 @@ namespace de.obtatra.groupchat.GCWebControlPage
 
 					obj = new GroupChatClient(strAdminHost, intAdminPort, ProtocolType.XML);
 
-					ArrayList room = new ArrayList();
 					// getRoom returns a positional list: 0 name, 1 enabled flag, 2 description, 3
 					// max users, 4 and 5 valid-from and valid-to dates, 6 and 7 the from and to
 					// times, 8 room type, 9 salutation.
-					room = obj.getRoom(Server.HtmlDecode(e.Item.Cells[0].Text));
+					ArrayList room = obj.getRoom(Server.HtmlDecode(e.Item.Cells[0].Text));
 
 					txbMaxUser.Text = room[3].ToString();
 					txbRoomDesc.Text = room[2].ToString();
@@ -771,8 +758,8 @@ namespace de.obtatra.groupchat.GCWebControlPage
 					// Item 0 means enabled and item 1 means disabled. Only a stored value of 1
 					// selects item 0. At save, SelectedValue goes through Convert.ToBoolean, so
 					// the item values must be boolean text.
-					radRoomEnabled.Items[0].Selected = (room[1] != null && Convert.ToInt32(room[1]) == 1) ? true : false;
-					radRoomEnabled.Items[1].Selected = (room[1] != null && Convert.ToInt32(room[1]) == 1) ? false : true;
+					radRoomEnabled.Items[0].Selected = room[1] != null && Convert.ToInt32(room[1]) == 1;
+					radRoomEnabled.Items[1].Selected = !(room[1] != null && Convert.ToInt32(room[1]) == 1);
 
 					getUserData();
 
@@ -827,8 +814,6 @@ namespace de.obtatra.groupchat.GCWebControlPage
 
 		private void dgModerator_DeleteCommand(object source, System.Web.UI.WebControls.DataGridCommandEventArgs e)
 		{
-			strAdminHost = strAdminHost; 
-			intAdminPort = intAdminPort;
 
 			//get adminserver information
 			obj = new GroupChatClient(strAdminHost, intAdminPort, ProtocolType.XML);
@@ -839,8 +824,6 @@ namespace de.obtatra.groupchat.GCWebControlPage
 
 		private void dgOutcast_DeleteCommand(object source, System.Web.UI.WebControls.DataGridCommandEventArgs e)
 		{
-			strAdminHost = strAdminHost; 
-			intAdminPort = intAdminPort;
 
 			//get adminserver information
 			obj = new GroupChatClient(strAdminHost, intAdminPort, ProtocolType.XML);
@@ -856,25 +839,25 @@ namespace de.obtatra.groupchat.GCWebControlPage
 		/// </summary>
 		protected void OnRoomsGrid_Change(Object sender, DataGridPageChangedEventArgs e)
 		{
-			dgRooms.CurrentPageIndex = (int)e.NewPageIndex;
+			dgRooms.CurrentPageIndex = e.NewPageIndex;
 			getRoomData();
 		}
 
 		protected void OnUsersGrid_Change(Object sender, DataGridPageChangedEventArgs e)
 		{
-			dgUsers.CurrentPageIndex = (int)e.NewPageIndex;
+			dgUsers.CurrentPageIndex = e.NewPageIndex;
 			getUserData();
 		}
 
 		protected void OnModeratorGrid_Change(Object sender, DataGridPageChangedEventArgs e)
 		{
-			dgModerator.CurrentPageIndex = (int)e.NewPageIndex;
+			dgModerator.CurrentPageIndex = e.NewPageIndex;
 			getUserData();
 		}
 
 		protected void OnOutcastGrid_Change(Object sender, DataGridPageChangedEventArgs e)
 		{
-			dgOutcast.CurrentPageIndex = (int)e.NewPageIndex;
+			dgOutcast.CurrentPageIndex = e.NewPageIndex;
 			getUserData();
 		}
 
@@ -884,13 +867,13 @@ namespace de.obtatra.groupchat.GCWebControlPage
 		/// </summary>
 		protected void validateAuthTimeOut(object objSource, ServerValidateEventArgs objArgs)
 		{
-			string strArgsValue = (string)objArgs.Value;
+			string strArgsValue = objArgs.Value;
 			strArgsValue = strArgsValue.Trim();
 			txbAuthTimeout.Text = strArgsValue;
 
-			Regex ereg = new Regex(@"^[0-9]{1,4}$");
+			Regex objRegex = new Regex(@"^[0-9]{1,4}$");
 
-			if (ereg.IsMatch(strArgsValue))
+			if (objRegex.IsMatch(strArgsValue))
 			{
 				objArgs.IsValid = true;
 			}
@@ -903,13 +886,13 @@ namespace de.obtatra.groupchat.GCWebControlPage
 
 		protected void validateIdleTimeOut(object objSource, ServerValidateEventArgs objArgs)
 		{
-			string strArgsValue = (string)objArgs.Value;
+			string strArgsValue = objArgs.Value;
 			strArgsValue = strArgsValue.Trim();
 			txbIdleTimeout.Text = strArgsValue;
 
-			Regex ereg = new Regex(@"^[0-9]{1,4}$");
+			Regex objRegex = new Regex(@"^[0-9]{1,4}$");
 
-			if (ereg.IsMatch(strArgsValue))
+			if (objRegex.IsMatch(strArgsValue))
 			{
 				objArgs.IsValid = true;
 			}
@@ -922,13 +905,13 @@ namespace de.obtatra.groupchat.GCWebControlPage
 
 		protected void validateRoomName(object objSource, ServerValidateEventArgs objArgs)
 		{
-			string strArgsValue = (string)objArgs.Value;
+			string strArgsValue = objArgs.Value;
 			strArgsValue = strArgsValue.Trim();
 			txbRoomName.Text = strArgsValue;
 
-			Regex ereg = new Regex(@"^[A-Za-z0-9_-]{1,50}$"); //Alles außer Umlaute und Leerzeichen
+			Regex objRegex = new Regex(@"^[A-Za-z0-9_-]{1,50}$"); //Alles außer Umlaute und Leerzeichen
 
-			if (ereg.IsMatch(strArgsValue))
+			if (objRegex.IsMatch(strArgsValue))
 			{
 				objArgs.IsValid = true;
 			}
@@ -941,13 +924,13 @@ namespace de.obtatra.groupchat.GCWebControlPage
 
 		protected void validateRoomDesc(object objSource, ServerValidateEventArgs objArgs)
 		{
-			string strArgsValue = (string)objArgs.Value;
+			string strArgsValue = objArgs.Value;
 			strArgsValue = strArgsValue.Trim();
 			txbRoomDesc.Text = strArgsValue;
 
-			Regex ereg = new Regex(@"^[A-Za-z0-9 _\-]{1,100}$");
+			Regex objRegex = new Regex(@"^[A-Za-z0-9 _\-]{1,100}$");
 
-			if (ereg.IsMatch(strArgsValue))
+			if (objRegex.IsMatch(strArgsValue))
 			{
 				objArgs.IsValid = true;
 			}
@@ -960,13 +943,13 @@ namespace de.obtatra.groupchat.GCWebControlPage
 
 		protected void validateRoomSal(object objSource, ServerValidateEventArgs objArgs)
 		{
-			string strArgsValue = (string)objArgs.Value;
+			string strArgsValue = objArgs.Value;
 			strArgsValue = strArgsValue.Trim();
 			txbRoomSal.Text = strArgsValue;
 
-			Regex ereg = new Regex(@"^[A-Za-z0-9 _\-\.\?!\*#'\+\-]{1,100}$");
+			Regex objRegex = new Regex(@"^[A-Za-z0-9 _\-\.\?!\*#'\+\-]{1,100}$");
 
-			if (ereg.IsMatch(strArgsValue))
+			if (objRegex.IsMatch(strArgsValue))
 			{
 				objArgs.IsValid = true;
 			}
@@ -979,7 +962,7 @@ namespace de.obtatra.groupchat.GCWebControlPage
 
 		protected void validateValidFrom(object objSource, ServerValidateEventArgs objArgs)
 		{
-			string strArgsValue = (string)objArgs.Value;
+			string strArgsValue = objArgs.Value;
 
 			if (strArgsValue != null || strArgsValue != "")
 			{
@@ -1003,7 +986,7 @@ namespace de.obtatra.groupchat.GCWebControlPage
 
 		protected void validateValidTo(object objSource, ServerValidateEventArgs objArgs)
 		{
-			string strArgsValue = (string)objArgs.Value;
+			string strArgsValue = objArgs.Value;
 
 			if (strArgsValue != null || strArgsValue != "")
 			{
@@ -1046,7 +1029,7 @@ namespace de.obtatra.groupchat.GCWebControlPage
 		/// </summary>
 		protected void validateValidToTime(object objSource, ServerValidateEventArgs objArgs)
 		{
-			string strArgsValue = (string)objArgs.Value;
+			string strArgsValue = objArgs.Value;
 
 			if (strArgsValue != null || strArgsValue != "")
 			{
@@ -1105,7 +1088,7 @@ namespace de.obtatra.groupchat.GCWebControlPage
 
 		protected void validateValidFromTime(object objSource, ServerValidateEventArgs objArgs)
 		{
-			string strArgsValue = (string)objArgs.Value;
+			string strArgsValue = objArgs.Value;
 
 			if (strArgsValue != null || strArgsValue != "")
 			{
@@ -1129,13 +1112,13 @@ namespace de.obtatra.groupchat.GCWebControlPage
 
 		protected void validateMaxUser(object objSource, ServerValidateEventArgs objArgs)
 		{
-			string strArgsValue = (string)objArgs.Value;
+			string strArgsValue = objArgs.Value;
 			strArgsValue = strArgsValue.Trim();
 			txbMaxUser.Text = strArgsValue;
 			
-			Regex ereg = new Regex(@"^[0-9]+$");
+			Regex objRegex = new Regex(@"^[0-9]+$");
 
-			if (ereg.IsMatch(strArgsValue))
+			if (objRegex.IsMatch(strArgsValue))
 			{
 				objArgs.IsValid = true;
 			}
@@ -1161,20 +1144,18 @@ namespace de.obtatra.groupchat.GCWebControlPage
 				// If there is an error message, stop processing and show the Error Message
 				if( Session["ValServerName"] != null  && Convert.ToInt32( Session["ValServerName"] ) == 0)
 				{
-					string strPortalServername = cvJidDomain.ErrorMessage;
-					strPortalServername = rm.GetString("validateJidDomain");
-					cvJidDomain.ErrorMessage = strPortalServername;
+					cvJidDomain.ErrorMessage = rm.GetString("validateJidDomain");
 					objArgs.IsValid = false;
 					return; // Error message has been shown -> stop
 				}
 				
-				string strArgsValue = (string)objArgs.Value;
+				string strArgsValue = objArgs.Value;
 				strArgsValue = strArgsValue.Trim();
 				txbJidDomain.Text = strArgsValue;
 
-				Regex ereg = new Regex(@"^*[A-Za-z0-9_-]{1,25}$"); //Alles außer Umlaute und Leerzeichen
+				Regex objRegex = new Regex(@"^*[A-Za-z0-9_-]{1,25}$"); //Alles außer Umlaute und Leerzeichen
 
-				if (ereg.IsMatch(strArgsValue))
+				if (objRegex.IsMatch(strArgsValue))
 				{
 					objArgs.IsValid = true;
 				}
@@ -1190,13 +1171,13 @@ namespace de.obtatra.groupchat.GCWebControlPage
 
 		protected void validateMessageHistory(object objSource, ServerValidateEventArgs objArgs)
 		{
-			string strArgsValue = (string)objArgs.Value;
+			string strArgsValue = objArgs.Value;
 			strArgsValue = strArgsValue.Trim();
 			txbMessageHistory.Text = strArgsValue;
 
-			Regex ereg = new Regex(@"^[0-9]+$");
+			Regex objRegex = new Regex(@"^[0-9]+$");
 
-			if (ereg.IsMatch(strArgsValue))
+			if (objRegex.IsMatch(strArgsValue))
 			{
 				objArgs.IsValid = true;
 			}
@@ -1223,13 +1204,13 @@ namespace de.obtatra.groupchat.GCWebControlPage
 
 		protected void validateMessageTimeOut(object objSource, ServerValidateEventArgs objArgs)
 		{
-			string strArgsValue = (string)objArgs.Value;
+			string strArgsValue = objArgs.Value;
 			strArgsValue = strArgsValue.Trim();
 			txbMessageTimeOut.Text = strArgsValue;
 
-			Regex ereg = new Regex(@"^[0-9]+$");
+			Regex objRegex = new Regex(@"^[0-9]+$");
 
-			if (ereg.IsMatch(strArgsValue))
+			if (objRegex.IsMatch(strArgsValue))
 			{
 				objArgs.IsValid = true;
 			}
@@ -1242,14 +1223,14 @@ namespace de.obtatra.groupchat.GCWebControlPage
 
 		protected void validateS2SPort(object objSource, ServerValidateEventArgs objArgs)
 		{
-			string strArgsValue = (string)objArgs.Value;
+			string strArgsValue = objArgs.Value;
 			strArgsValue = strArgsValue.Trim();
 			txbS2SPort.Text = strArgsValue;
 
 			// The pattern allows one to five digits. This is a length check only, so 99999 passes.
-			Regex ereg = new Regex(@"^[0-9]{1,5}$");
+			Regex objRegex = new Regex(@"^[0-9]{1,5}$");
 
-			if (ereg.IsMatch(strArgsValue))
+			if (objRegex.IsMatch(strArgsValue))
 			{
 				objArgs.IsValid = true;
 			}
@@ -1624,7 +1605,7 @@ namespace de.obtatra.groupchat.GCWebControlPage
 		/// "de" selects de-DE and "en" selects en-US. Any other key leaves the thread culture
 		/// unchanged. rm.GetString follows CurrentUICulture.
 		/// </summary>
-		private void GetRessources()
+		private void GetResources()
 		{
 			CultureInfo ci = null;
 			
@@ -1879,7 +1860,7 @@ namespace de.obtatra.groupchat.GCWebControlPage
 				{
 					// Columns are read by position: 0 date, 1 time, 2 from, 3 to, 4 message, 5
 					// JID. Fields are tab-separated, and the dates and times follow the thread
-					// culture set in GetRessources. An empty table produces an empty file.
+					// culture set in GetResources. An empty table produces an empty file.
 					Response.Output.WriteLine("Date:"+Convert.ToDateTime(dsChatLog.Tables[0].Rows[i][0]).ToShortDateString()+
 						"\tTime:"+Convert.ToDateTime(dsChatLog.Tables[0].Rows[i][1]).ToShortTimeString()+""+
 						"\tFrom:"+dsChatLog.Tables[0].Rows[i][2]+
