@@ -12,7 +12,7 @@ namespace GCWebControlOpener
 	{
 
 		private System.Windows.Forms.TextBox txtOutput;
-		private System.Windows.Forms.Button bntOK;
+		private System.Windows.Forms.Button btnOK;
 		private System.ComponentModel.Container components = null;
 
 		public FormError()
@@ -45,7 +45,7 @@ namespace GCWebControlOpener
 		{
 			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(FormError));
 			this.txtOutput = new System.Windows.Forms.TextBox();
-			this.bntOK = new System.Windows.Forms.Button();
+			this.btnOK = new System.Windows.Forms.Button();
 			this.SuspendLayout();
 			// 
 			// txtOutput
@@ -62,20 +62,20 @@ namespace GCWebControlOpener
 			this.txtOutput.Text = "Unable to open the web based admin interface of GroupChat Server in the browser." +
 				" Further information was written into the event log.";
 			// 
-			// bntOK
+			// btnOK
 			// 
-			this.bntOK.Location = new System.Drawing.Point(128, 152);
-			this.bntOK.Name = "bntOK";
-			this.bntOK.Size = new System.Drawing.Size(104, 23);
-			this.bntOK.TabIndex = 1;
-			this.bntOK.Text = "&OK";
-			this.bntOK.Click += new System.EventHandler(this.bntOK_Click);
+			this.btnOK.Location = new System.Drawing.Point(128, 152);
+			this.btnOK.Name = "bntOK";
+			this.btnOK.Size = new System.Drawing.Size(104, 23);
+			this.btnOK.TabIndex = 1;
+			this.btnOK.Text = "&OK";
+			this.btnOK.Click += new System.EventHandler(this.btnOK_Click);
 			// 
 			// FormError
 			// 
 			this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
 			this.ClientSize = new System.Drawing.Size(344, 190);
-			this.Controls.Add(this.bntOK);
+			this.Controls.Add(this.btnOK);
 			this.Controls.Add(this.txtOutput);
 			this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
 			this.MaximizeBox = false;
@@ -106,7 +106,7 @@ namespace GCWebControlOpener
 			}
 		}
 
-		private void bntOK_Click(object sender, System.EventArgs e)
+		private void btnOK_Click(object sender, System.EventArgs e)
 		{
 			Application.Exit();
 		}

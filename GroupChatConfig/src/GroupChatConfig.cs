@@ -32,7 +32,7 @@ namespace de.obtatra.groupchat
 		private System.Windows.Forms.GroupBox groupUpdate;
 		private System.Windows.Forms.GroupBox groupConnection;
 		private System.Windows.Forms.RadioButton radiodaily;
-		private System.Windows.Forms.RadioButton radiomonthy;
+		private System.Windows.Forms.RadioButton radiomonthly;
 		private System.Windows.Forms.RadioButton radioweekly;
 		private System.Windows.Forms.CheckBox checkBoxautoUpdate;
 		private System.Windows.Forms.Button btnOk;
@@ -141,7 +141,7 @@ namespace de.obtatra.groupchat
             this.groupUpdate = new System.Windows.Forms.GroupBox();
             this.checkBoxautoUpdate = new System.Windows.Forms.CheckBox();
             this.radioweekly = new System.Windows.Forms.RadioButton();
-            this.radiomonthy = new System.Windows.Forms.RadioButton();
+            this.radiomonthly = new System.Windows.Forms.RadioButton();
             this.radiodaily = new System.Windows.Forms.RadioButton();
             this.groupConnection = new System.Windows.Forms.GroupBox();
             this.llOpenWebControl = new System.Windows.Forms.LinkLabel();
@@ -219,7 +219,7 @@ namespace de.obtatra.groupchat
             // 
             this.groupUpdate.Controls.Add(this.checkBoxautoUpdate);
             this.groupUpdate.Controls.Add(this.radioweekly);
-            this.groupUpdate.Controls.Add(this.radiomonthy);
+            this.groupUpdate.Controls.Add(this.radiomonthly);
             this.groupUpdate.Controls.Add(this.radiodaily);
             this.groupUpdate.Controls.Add(this.lblUpdateUrl);
             this.groupUpdate.Controls.Add(this.txtBoxUpdateUrl);
@@ -248,13 +248,13 @@ namespace de.obtatra.groupchat
             this.radioweekly.TabIndex = 13;
             this.radioweekly.Text = "wöchentlich";
             // 
-            // radiomonthy
+            // radiomonthly
             // 
-            this.radiomonthy.Location = new System.Drawing.Point(16, 176);
-            this.radiomonthy.Name = "radiomonthy";
-            this.radiomonthy.Size = new System.Drawing.Size(104, 24);
-            this.radiomonthy.TabIndex = 12;
-            this.radiomonthy.Text = "monatlich";
+            this.radiomonthly.Location = new System.Drawing.Point(16, 176);
+            this.radiomonthly.Name = "radiomonthy";
+            this.radiomonthly.Size = new System.Drawing.Size(104, 24);
+            this.radiomonthly.TabIndex = 12;
+            this.radiomonthly.Text = "monatlich";
             // 
             // radiodaily
             // 
@@ -536,18 +536,16 @@ namespace de.obtatra.groupchat
 			// Unchecking falls back to monthly, so re-enabling starts from that interval.
 			if (checkBoxautoUpdate.Checked==false)
 			{
-				radiomonthy.Checked=true;
+				radiomonthly.Checked=true;
 			}
-			setControllStatus();
+			setControlStatus();
 		}
 
 		private void GroupChatConfig_Load(object sender, System.EventArgs e)
 		{
-			Assembly asm =  Assembly.GetExecutingAssembly();
-
 			getRegStatus();
 
-			setControllStatus();
+			setControlStatus();
 			
 			CultureInfo ci = null;
 
@@ -601,7 +599,7 @@ namespace de.obtatra.groupchat
 			this.checkBoxReportAllErrorsPerMail.Text=rm.GetString("checkBoxReportAllErrorsPerMail");
 			this.radiodaily.Text=rm.GetString("radiodaily");
 			this.radioweekly.Text=rm.GetString("radioweekly");
-			this.radiomonthy.Text=rm.GetString("radiomonthy");
+			this.radiomonthly.Text=rm.GetString("radiomonthy");
 			this.tabService.Text=rm.GetString("tabService");
 			this.tabUpdate.Text=rm.GetString("tabUpdate");
 			this.tabEmail.Text=rm.GetString("tabEmail");
@@ -683,7 +681,7 @@ namespace de.obtatra.groupchat
 			ServiceController myServiceController = new ServiceController();
 					
 			myServiceController.MachineName = SystemInformation.ComputerName;
-			myServiceController.ServiceName = (string)"GroupChat Server";
+			myServiceController.ServiceName = "GroupChat Server";
 					
 			ServiceController myServiceController2 = new ServiceController();
 					
@@ -729,7 +727,7 @@ namespace de.obtatra.groupchat
 			ServiceController myServiceController = new ServiceController();
 					
 			myServiceController.MachineName = SystemInformation.ComputerName;
-			myServiceController.ServiceName = (string)"GroupChat Server";
+			myServiceController.ServiceName = "GroupChat Server";
 
 
 			ServiceController myServiceController2 = new ServiceController();
@@ -765,8 +763,8 @@ namespace de.obtatra.groupchat
 		private bool setRegStatus()
 		{
 
-			RegistryKey key1=null;
-			RegistryKey key2=null;
+			RegistryKey keySoftware=null;
+			RegistryKey keyBranch=null;
 			
 		
 			try
@@ -781,17 +779,17 @@ namespace de.obtatra.groupchat
 			}
 			try 
 			{
-				key1=Registry.LocalMachine.OpenSubKey("Software", true);
+				keySoftware=Registry.LocalMachine.OpenSubKey("Software", true);
 				
 				
-				if(key1==null)
+				if(keySoftware==null)
 				{
 					return false;
 				}
 				
-				key2=key1.CreateSubKey(strRegBranch);
+				keyBranch=keySoftware.CreateSubKey(strRegBranch);
 
-				if(key2==null)
+				if(keyBranch==null)
 				{
 					return false;
 				}
@@ -843,10 +841,10 @@ namespace de.obtatra.groupchat
 
 				}
 				
-				key2.SetValue("strtcpport",tcpport);
+				keyBranch.SetValue("strtcpport",tcpport);
 
 				// The remoting channel is always stored as tcp.
-				key2.SetValue("strremotingchannelbutton","tcp");
+				keyBranch.SetValue("strremotingchannelbutton","tcp");
 
 
 				tempport=65535;
@@ -887,7 +885,7 @@ namespace de.obtatra.groupchat
 
 				}
 
-				key2.SetValue("CassiniPort",cassiniport);
+				keyBranch.SetValue("CassiniPort",cassiniport);
 				
 				tempport=65535;
 				string chatport=txtChatPort.Text;
@@ -927,12 +925,12 @@ namespace de.obtatra.groupchat
 
 				// Runs after the admin and web-control ports have already been written, so a
 				// conflict leaves those values in the registry.
-				if(hasChannelConficts(richTextBoxMessages,strErrorChannelConflict))
+				if(hasChannelConflicts(richTextBoxMessages,strErrorChannelConflict))
 				{
 					return false;
 				}
 
-				key2.SetValue("strjabberport",chatport);
+				keyBranch.SetValue("strjabberport",chatport);
 
 
 				string virtualPath="/GCWebControl";
@@ -955,14 +953,14 @@ namespace de.obtatra.groupchat
 					return false;
 				}
 
-				key2.SetValue("strVirtualPath",virtualPath);
+				keyBranch.SetValue("strVirtualPath",virtualPath);
 
 		
 								
 				if(checkBoxautoUpdate.Checked==false)
 				{
-					key2.SetValue("strupdatebutton","no");
-					key2.SetValue("intRemainingTimerVal","0");
+					keyBranch.SetValue("strupdatebutton","no");
+					keyBranch.SetValue("intRemainingTimerVal","0");
 				}
 
 				if(checkBoxautoUpdate.Checked==true)
@@ -970,33 +968,33 @@ namespace de.obtatra.groupchat
 					
 					if(radiodaily.Checked==true)
 					{
-						key2.SetValue("strupdatebutton","daily");
+						keyBranch.SetValue("strupdatebutton","daily");
 
 						// The remaining timer is reset only when the interval differs from the one
 						// read at load, so an unchanged interval keeps its countdown.
 						if(strupdatebutton!="daily")
 						{
-							key2.SetValue("intRemainingTimerVal","0");
+							keyBranch.SetValue("intRemainingTimerVal","0");
 						}
 					}
 					else if(radioweekly.Checked==true)
 					{
-						key2.SetValue("strupdatebutton","weekly");
+						keyBranch.SetValue("strupdatebutton","weekly");
 
 						if(strupdatebutton!="weekly")
 						{
-							key2.SetValue("intRemainingTimerVal","0");
+							keyBranch.SetValue("intRemainingTimerVal","0");
 						}
 
 					
 					}
-					else if(radiomonthy.Checked==true)
+					else if(radiomonthly.Checked==true)
 					{
-						key2.SetValue("strupdatebutton","monthly");
+						keyBranch.SetValue("strupdatebutton","monthly");
 
 						if(strupdatebutton!="monthly")
 						{
-							key2.SetValue("intRemainingTimerVal","0");
+							keyBranch.SetValue("intRemainingTimerVal","0");
 						}
 					
 					}
@@ -1005,11 +1003,11 @@ namespace de.obtatra.groupchat
 					// becomes "srv/upd/". It is written only while automatic updates are on.
 					if(txtBoxUpdateUrl.Text.Trim().EndsWith("/"))
 					{
-						key2.SetValue("strupdateurl",txtBoxUpdateUrl.Text.Trim());
+						keyBranch.SetValue("strupdateurl",txtBoxUpdateUrl.Text.Trim());
 					}
 					else
 					{
-						key2.SetValue("strupdateurl",txtBoxUpdateUrl.Text.Trim()+"/");
+						keyBranch.SetValue("strupdateurl",txtBoxUpdateUrl.Text.Trim()+"/");
 					}
 					
 
@@ -1017,16 +1015,16 @@ namespace de.obtatra.groupchat
 
 				if(checkBoxReportAllErrorsPerMail.Checked==false)
 				{
-					key2.SetValue("MailAllErrors","no");
+					keyBranch.SetValue("MailAllErrors","no");
 				}
 				if(checkBoxReportAllErrorsPerMail.Checked==true)
 				{
-					key2.SetValue("MailAllErrors","yes");
+					keyBranch.SetValue("MailAllErrors","yes");
 
 					// The SMTP check uses the trimmed text, but the untrimmed text is stored.
 					if(txtBoxSmtpServer.Text.Trim()!="")
 					{
-						key2.SetValue("SMTPServer",txtBoxSmtpServer.Text);
+						keyBranch.SetValue("SMTPServer",txtBoxSmtpServer.Text);
 					}
 					else
 					{
@@ -1038,7 +1036,7 @@ namespace de.obtatra.groupchat
 					string email=txtBoxEmail.Text;
 					if(EmailCheck.Match(email).Success)
 					{
-						key2.SetValue("AdminEMail",email);
+						keyBranch.SetValue("AdminEMail",email);
 					}
 					else
 					{
@@ -1052,27 +1050,26 @@ namespace de.obtatra.groupchat
 
 
 			}
-			catch (Exception ex)
+			catch (Exception)
 			{
-				string tempstr=ex.Message;
 				return false;
 			}
 			finally
 			{
-				if(key1!=null) key1.Close();
-				if(key2!=null) key2.Close();
+				if(keySoftware!=null) keySoftware.Close();
+				if(keyBranch!=null) keyBranch.Close();
 				
 			}
 			return true;
 		}
 
-		private void setControllStatus()
+		private void setControlStatus()
 		{
 
 			if(checkBoxautoUpdate.Checked==false)
 			{
 				radiodaily.Enabled=false;
-				radiomonthy.Enabled=false;
+				radiomonthly.Enabled=false;
 				radioweekly.Enabled=false;
 				lblUpdateInterval.Enabled=false;
 				lblUpdateUrl.Enabled=false;
@@ -1083,7 +1080,7 @@ namespace de.obtatra.groupchat
 			{
 			
 				radiodaily.Enabled=true;
-				radiomonthy.Enabled=true;
+				radiomonthly.Enabled=true;
 				radioweekly.Enabled=true;
 				lblUpdateInterval.Enabled=true;
 				lblUpdateUrl.Enabled=true;
@@ -1113,30 +1110,30 @@ namespace de.obtatra.groupchat
 					
 			try 
 			{
-				RegistryKey key1=Registry.LocalMachine.OpenSubKey("Software");
-				RegistryKey key2=key1.OpenSubKey(strRegBranch);
+				RegistryKey keySoftware=Registry.LocalMachine.OpenSubKey("Software");
+				RegistryKey keyBranch=keySoftware.OpenSubKey(strRegBranch);
 				
 				
 
 				
-				tcpport=(string)key2.GetValue("strtcpport");
-				string dbconstring=(string)key2.GetValue("strjabberdbconstring");
-				jabberport=(string)key2.GetValue("strjabberport");
-				updateurl=(string)key2.GetValue("strupdateurl");
-				strupdatebutton=(string)key2.GetValue("strupdatebutton");
-				remoting=(string)key2.GetValue("strremotingchannelbutton");
-				email=(string)key2.GetValue("AdminEMail");
-				smtpserver=(string)key2.GetValue("SMTPServer");
-				allerror=(string)key2.GetValue("MailAllErrors");
-				strinstalldir=(string)key2.GetValue("installdir");
-				cassiniport=(string)key2.GetValue("CassiniPort");
+				tcpport=(string)keyBranch.GetValue("strtcpport");
+				string dbconstring=(string)keyBranch.GetValue("strjabberdbconstring");
+				jabberport=(string)keyBranch.GetValue("strjabberport");
+				updateurl=(string)keyBranch.GetValue("strupdateurl");
+				strupdatebutton=(string)keyBranch.GetValue("strupdatebutton");
+				remoting=(string)keyBranch.GetValue("strremotingchannelbutton");
+				email=(string)keyBranch.GetValue("AdminEMail");
+				smtpserver=(string)keyBranch.GetValue("SMTPServer");
+				allerror=(string)keyBranch.GetValue("MailAllErrors");
+				strinstalldir=(string)keyBranch.GetValue("installdir");
+				cassiniport=(string)keyBranch.GetValue("CassiniPort");
 
-				string strWebControlVirtualPath=(string)key2.GetValue("strVirtualPath");
+				string strWebControlVirtualPath=(string)keyBranch.GetValue("strVirtualPath");
 				
-				LangKey=(string)key2.GetValue("LangKey");
+				LangKey=(string)keyBranch.GetValue("LangKey");
 
-				key1.Close();
-				key2.Close();
+				keySoftware.Close();
+				keyBranch.Close();
 
 				this.getDBPortFromConfig();
 			}
@@ -1177,7 +1174,7 @@ namespace de.obtatra.groupchat
 			else if(strupdatebutton=="monthly")
 			{
 				checkBoxautoUpdate.Checked=true;
-				radiomonthy.Checked=true;
+				radiomonthly.Checked=true;
 			}
 				
 
@@ -1243,18 +1240,16 @@ namespace de.obtatra.groupchat
 				objStreamReader.Close();
 				return tempVersion;
 			}
-			catch (Exception ex)
+			catch (Exception)
 			{
-                string strTempErrorMessage = ex.Message;
 				richTextBoxMessages.Text += strErrorXmlMessage;
 				try
 				{
 					objXmlReader.Close();
 					objStreamReader.Close();
 				}
-				catch(Exception ed)
+				catch(Exception)
 				{
-                    string strTempErrorMessage2 = ed.Message;
 				}
 
 				return tempVersion;
@@ -1297,20 +1292,19 @@ namespace de.obtatra.groupchat
 		{
 			try 
 			{
-				RegistryKey key1=Registry.LocalMachine.OpenSubKey("Software");
-				RegistryKey key2=key1.OpenSubKey(strRegBranch);
+				RegistryKey keySoftware=Registry.LocalMachine.OpenSubKey("Software");
+				RegistryKey keyBranch=keySoftware.OpenSubKey(strRegBranch);
 				
 				
 				hshServiceSettings.Clear();
-				hshServiceSettings.Add("strjabberport",(string)key2.GetValue("strjabberport"));
-				hshServiceSettings.Add("strtcpport",(string)key2.GetValue("strtcpport"));
-				hshServiceSettings.Add("CassiniPort",(string)key2.GetValue("CassiniPort"));
-				key1.Close();
-				key2.Close();
+				hshServiceSettings.Add("strjabberport",(string)keyBranch.GetValue("strjabberport"));
+				hshServiceSettings.Add("strtcpport",(string)keyBranch.GetValue("strtcpport"));
+				hshServiceSettings.Add("CassiniPort",(string)keyBranch.GetValue("CassiniPort"));
+				keySoftware.Close();
+				keyBranch.Close();
 			}
-			catch (Exception ex)
+			catch (Exception)
 			{
-				string err=ex.Message;
 			}
 		
 		}
@@ -1364,12 +1358,12 @@ namespace de.obtatra.groupchat
 		}
 		#endregion
 
-		#region hasChannelConficts
+		#region hasChannelConflicts
 		/// <summary>
 		/// Compares trimmed text, not numbers, so "8080" and "08080" do not count as the same port.
 		/// Every pair among the four ports is checked.
 		/// </summary>
-		private bool hasChannelConficts(RichTextBox richTextBoxMessages, string strErrorChannelConflict)
+		private bool hasChannelConflicts(RichTextBox richTextBoxMessages, string strErrorChannelConflict)
 		{
 			
 			if(textBoxDBPort.Text.Trim()==txtAdminPort.Text.Trim())
@@ -1429,12 +1423,12 @@ namespace de.obtatra.groupchat
 				// TextChanged also fires when the port is filled in on load, so DBPortChanged
 				// alone does not mean the user edited it. This comparison with the loaded value
 				// decides whether anything is written.
-				if (DBPort != textBoxDBPort.Text.ToString())
+				if (DBPort != textBoxDBPort.Text)
 				{
 
 					try
 					{
-						tempport=Convert.ToInt32(textBoxDBPort.Text.ToString());
+						tempport=Convert.ToInt32(textBoxDBPort.Text);
 					}
 					catch
 					{
@@ -1455,7 +1449,7 @@ namespace de.obtatra.groupchat
 					}
 
 
-					if(hasChannelConficts(richTextBoxMessages,strErrorChannelConflict))
+					if(hasChannelConflicts(richTextBoxMessages,strErrorChannelConflict))
 					{
 						return false;
 
@@ -1480,29 +1474,29 @@ namespace de.obtatra.groupchat
 							// written unchanged, in their original order.
 							if (tempStr.IndexOf("port =") == 0)
 							{
-								sw.WriteLine("port = "+textBoxDBPort.Text.ToString());
+								sw.WriteLine("port = "+textBoxDBPort.Text);
 							}
 							else
 							{
 								sw.WriteLine(tempStr);
 							}
 						}
-						RegistryKey key1 = Registry.LocalMachine.OpenSubKey("Software", true);
-						if (key1 == null)
+						RegistryKey keySoftware = Registry.LocalMachine.OpenSubKey("Software", true);
+						if (keySoftware == null)
 						{
 							return false;
 						}
-						RegistryKey key2 = key1.CreateSubKey(strRegBranch);
-						if (key2 == null)
+						RegistryKey keyBranch = keySoftware.CreateSubKey(strRegBranch);
+						if (keyBranch == null)
 						{
 							return false;
 						}
-						key2.SetValue("strjabberdbconstring", "Server=127.0.0.1;Port="+textBoxDBPort.Text.ToString()+";User Id=postgres;Password=YOUR_DB_PASSWORD;Database=groupchat;Pooling=true");
-						key1.Close();
-						key2.Close();
+						keyBranch.SetValue("strjabberdbconstring", "Server=127.0.0.1;Port="+textBoxDBPort.Text+";User Id=postgres;Password=YOUR_DB_PASSWORD;Database=groupchat;Pooling=true");
+						keySoftware.Close();
+						keyBranch.Close();
 						// Remembering the written value stops a second Apply with the same port
 						// from rewriting the file.
-						DBPort = textBoxDBPort.Text.ToString();
+						DBPort = textBoxDBPort.Text;
 				    }
 				    catch (Exception ex)
 				    {
@@ -1542,8 +1536,7 @@ namespace de.obtatra.groupchat
 			}
 			catch (Exception ex)
 			{
-				string strExMessage = ex.Message;
-				richTextBoxMessages.Text = strExMessage;
+				richTextBoxMessages.Text = ex.Message;
 			}
 		}
 	}
