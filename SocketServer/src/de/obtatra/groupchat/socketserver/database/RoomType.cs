@@ -1,13 +1,3 @@
-namespace de.obtatra.groupchat.socketserver
-{
-    // adds support for a duo hashtable
-
-    public enum DuoHashtableType
-    {
-        UserName,
-        SocketHash
-    }
-}
 namespace de.obtatra.groupchat.socketserver.database {
     // adds support for multiple room types
 
