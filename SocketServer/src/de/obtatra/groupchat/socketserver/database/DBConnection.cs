@@ -1239,7 +1239,7 @@ namespace de.obtatra.groupchat.socketserver.database
 		/// <summary>
 		/// returns the server address, port, application name and scope password for a rtmp based stream
 		/// </summary>
-		public GCVideo GetRtmpServer(string strScoope)
+		public GCVideo GetRtmpServer(string strScope)
 		{
 			try
 			{
@@ -1267,7 +1267,7 @@ namespace de.obtatra.groupchat.socketserver.database
 				NpgsqlCommand cmdSQL = new NpgsqlCommand(Strings.getRtmpServer(), cnnDB);
 				cmdSQL.CommandType = CommandType.StoredProcedure;
 				cmdSQL.Parameters.Add(new NpgsqlParameter(Strings.getParamNickname(), NpgsqlDbType.Varchar));
-                cmdSQL.Parameters[Strings.getParamNickname()].Value = strScoope;
+                cmdSQL.Parameters[Strings.getParamNickname()].Value = strScope;
                 cmdSQL.Parameters.Add(new NpgsqlParameter(Strings.getParamPassword(), NpgsqlDbType.Varchar));
                 // The builder's text is sent as the scope password.
                 cmdSQL.Parameters[Strings.getParamPassword()].Value = randomStr.ToString();
