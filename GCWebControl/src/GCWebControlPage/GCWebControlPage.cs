@@ -36,7 +36,7 @@ namespace de.obtatra.groupchat.GCWebControlPage
 		private string	strAdminHost;
 		private int		intAdminPort;
 		private int		intChatPort;
-		private GroupChatClient obj;
+		private GroupChatClient objClient;
 
 		protected System.Web.UI.HtmlControls.HtmlGenericControl DivRoomDetails;
 		protected System.Web.UI.WebControls.ValidationSummary Validationsummary1;
@@ -271,7 +271,7 @@ namespace de.obtatra.groupchat.GCWebControlPage
 			try
 			{
 				// The room list is rebound on every request, including postbacks, so that the grid
-				// and obj exist for the handlers that follow.
+				// and objClient exist for the handlers that follow.
 				getRoomData();
 			}
 			catch( Exception EvRoomData) 
@@ -372,35 +372,35 @@ namespace de.obtatra.groupchat.GCWebControlPage
 		/// </summary>
 		private void getConfigData()
 		{
-			obj = new GroupChatClient(strAdminHost, intAdminPort, ProtocolType.XML);
+			objClient = new GroupChatClient(strAdminHost, intAdminPort, ProtocolType.XML);
 
-			txbAuthTimeout.Text = obj.getAuthTimeout().ToString();
-			txbJidDomain.Text = obj.getJidDomain();
-			Session.Add("JidDomain", obj.getJidDomain());
+			txbAuthTimeout.Text = objClient.getAuthTimeout().ToString();
+			txbJidDomain.Text = objClient.getJidDomain();
+			Session.Add("JidDomain", objClient.getJidDomain());
 
-			cbxS2S.Checked	= obj.isS2SAllowed();
-			if(obj.isS2SAllowed())
+			cbxS2S.Checked	= objClient.isS2SAllowed();
+			if(objClient.isS2SAllowed())
 			{
 				txbS2SPort.Enabled = true;
-				txbS2SPort.Text		= obj.getS2SPort().ToString();
+				txbS2SPort.Text		= objClient.getS2SPort().ToString();
 			}
 			else
 			{
 				txbS2SPort.Enabled = false;
 				txbS2SPort.Text		="";
 			}
-			cbxForeignClient.Checked = obj.isForeignClientAllowed();
+			cbxForeignClient.Checked = objClient.isForeignClientAllowed();
 			// Only the exact text "Digest" selects the second option. Any other value selects the
 			// first.
-			if (obj.getAuthType() == "Digest")
+			if (objClient.getAuthType() == "Digest")
 				radAuthType.Items[1].Selected = true;
 			else
 				radAuthType.Items[0].Selected = true;
 
-			txbIdleTimeout.Text = obj.getIdleTimeout().ToString();
-			txbMessageHistory.Text = obj.getMessageHistory().ToString();
-			txbMessageTimeOut.Text = obj.getMessageTimeOut().ToString();
-			cbxAuthFallback.Checked	= obj.isAuthFallbackAllowed();
+			txbIdleTimeout.Text = objClient.getIdleTimeout().ToString();
+			txbMessageHistory.Text = objClient.getMessageHistory().ToString();
+			txbMessageTimeOut.Text = objClient.getMessageTimeOut().ToString();
+			cbxAuthFallback.Checked	= objClient.isAuthFallbackAllowed();
 		}
 
 		/// <summary>
@@ -412,7 +412,7 @@ namespace de.obtatra.groupchat.GCWebControlPage
 		{
 			try
 			{
-				obj = new GroupChatClient(strAdminHost, intAdminPort, ProtocolType.XML);
+				objClient = new GroupChatClient(strAdminHost, intAdminPort, ProtocolType.XML);
 
 				//create new datatable
 				System.Data.DataTable roomTable = new System.Data.DataTable();
@@ -421,7 +421,7 @@ namespace de.obtatra.groupchat.GCWebControlPage
 				roomTable.Columns.Add("RoomEnabled");
 				roomTable.Columns.Add("RoomMaxUser");
 
-				ArrayList	arrRoomList = obj.getRoomList();
+				ArrayList	arrRoomList = objClient.getRoomList();
 
 				//fill datatable with values
 				for (int i = 0; i < arrRoomList.Count ; i++)
@@ -455,7 +455,7 @@ namespace de.obtatra.groupchat.GCWebControlPage
 		/// </summary>
 		private void getUserData()
 		{
-			obj = new GroupChatClient(strAdminHost, intAdminPort, ProtocolType.XML);
+			objClient = new GroupChatClient(strAdminHost, intAdminPort, ProtocolType.XML);
 
 			DataTable moderatorTable		= new DataTable();
 			DataTable outcastTable			= new DataTable();
@@ -470,11 +470,11 @@ namespace de.obtatra.groupchat.GCWebControlPage
 			occupantTable.Columns.Add("JID");
 
 			// selected room
-			ArrayList roomAffiliations = obj.getRoomAffiliation(this.ViewState["selectedRoom"].ToString());
+			ArrayList roomAffiliations = objClient.getRoomAffiliation(this.ViewState["selectedRoom"].ToString());
 
 			//create online user list
 			//get all available users
-			ArrayList arrUsers = obj.getUsers();
+			ArrayList arrUsers = objClient.getUsers();
 
 			for (int i=0; i < arrUsers.Count; i++)
 			{
@@ -527,32 +527,32 @@ namespace de.obtatra.groupchat.GCWebControlPage
 			try
 			{
 					//get adminserver information
-					obj = new GroupChatClient(strAdminHost, Convert.ToInt32(strAdminPort), ProtocolType.XML);
+					objClient = new GroupChatClient(strAdminHost, Convert.ToInt32(strAdminPort), ProtocolType.XML);
 
 					//save JID Domain only if changed and there is no Validation Error
 					if (Session["JidDomain"].ToString() != txbJidDomain.Text )
 					{
-						obj.setJidDomain(txbJidDomain.Text);
+						objClient.setJidDomain(txbJidDomain.Text);
 						Session["JidDomain"] = txbJidDomain.Text;
 					}
 
 					//save settings
-					obj.allowAuthFallback(cbxAuthFallback.Checked);
-					obj.allowForeignClient(cbxForeignClient.Checked);
-					obj.allowS2S(cbxS2S.Checked);
+					objClient.allowAuthFallback(cbxAuthFallback.Checked);
+					objClient.allowForeignClient(cbxForeignClient.Checked);
+					objClient.allowS2S(cbxS2S.Checked);
 					if (cbxS2S.Checked)
 					{
-						obj.setS2SPort(Convert.ToInt32(txbS2SPort.Text));
+						objClient.setS2SPort(Convert.ToInt32(txbS2SPort.Text));
 					}
 					if (txbAuthTimeout.Text != "")
-						obj.setAuthTimeout(Convert.ToInt32(txbAuthTimeout.Text)); 
+						objClient.setAuthTimeout(Convert.ToInt32(txbAuthTimeout.Text)); 
 					
-					obj.setAuthType(radAuthType.SelectedValue);
+					objClient.setAuthType(radAuthType.SelectedValue);
 					if (txbIdleTimeout.Text != "")
-						obj.setIdleTimeout(Convert.ToInt32(txbIdleTimeout.Text));
+						objClient.setIdleTimeout(Convert.ToInt32(txbIdleTimeout.Text));
 					
-					obj.setMessageHistory(Convert.ToInt32(txbMessageHistory.Text));
-					obj.setMessageTimeOut(Convert.ToInt32(txbMessageTimeOut.Text));
+					objClient.setMessageHistory(Convert.ToInt32(txbMessageHistory.Text));
+					objClient.setMessageTimeOut(Convert.ToInt32(txbMessageTimeOut.Text));
 			}
 			catch (Exception ex)
 			{
@@ -624,7 +624,7 @@ namespace de.obtatra.groupchat.GCWebControlPage
 					
 
 					//get adminserver information
-					obj = new GroupChatClient(strAdminHost, intAdminPort, ProtocolType.XML);
+					objClient = new GroupChatClient(strAdminHost, intAdminPort, ProtocolType.XML);
 
 					//save room info
 					GCRoom	room = new GCRoom();
@@ -680,11 +680,11 @@ namespace de.obtatra.groupchat.GCWebControlPage
 					}
 					if(roomExist) 
 					{
-						obj.changeRoom(room);
+						objClient.changeRoom(room);
 					}
 					else
 					{
-						obj.addRoom(room);
+						objClient.addRoom(room);
 					}
 					
 					// Both lists are reloaded so that the grid and the affiliation tables show the
@@ -707,9 +707,9 @@ namespace de.obtatra.groupchat.GCWebControlPage
 			{
 
 				//get adminserver information
-				obj = new GroupChatClient(strAdminHost, intAdminPort, ProtocolType.XML);
+				objClient = new GroupChatClient(strAdminHost, intAdminPort, ProtocolType.XML);
 
-				obj.deleteRoom(Server.HtmlDecode(e.Item.Cells[0].Text));
+				objClient.deleteRoom(Server.HtmlDecode(e.Item.Cells[0].Text));
 
 				getRoomData();
 			}
@@ -733,12 +733,12 @@ namespace de.obtatra.groupchat.GCWebControlPage
 					this.ViewState.Add("selectedRoom", Server.HtmlDecode(e.Item.Cells[0].Text));
 					this.ViewState.Add("selectedIndex", e.Item.ItemIndex);
 
-					obj = new GroupChatClient(strAdminHost, intAdminPort, ProtocolType.XML);
+					objClient = new GroupChatClient(strAdminHost, intAdminPort, ProtocolType.XML);
 
 					// getRoom returns a positional list: 0 name, 1 enabled flag, 2 description, 3
 					// max users, 4 and 5 valid-from and valid-to dates, 6 and 7 the from and to
 					// times, 8 room type, 9 salutation.
-					ArrayList room = obj.getRoom(Server.HtmlDecode(e.Item.Cells[0].Text));
+					ArrayList room = objClient.getRoom(Server.HtmlDecode(e.Item.Cells[0].Text));
 
 					txbMaxUser.Text = room[3].ToString();
 					txbRoomDesc.Text = room[2].ToString();
@@ -775,7 +775,7 @@ namespace de.obtatra.groupchat.GCWebControlPage
 		/// </summary>
 		private void dgUsers_ItemCommand(object source, System.Web.UI.WebControls.DataGridCommandEventArgs e)
 		{
-			obj = new GroupChatClient(strAdminHost, intAdminPort, ProtocolType.XML);
+			objClient = new GroupChatClient(strAdminHost, intAdminPort, ProtocolType.XML);
 
 			// This rebinds dgModerator and dgOutcast so that the duplicate checks below run
 			// against the server's current lists.
@@ -802,11 +802,11 @@ namespace de.obtatra.groupchat.GCWebControlPage
 				case "SetModerator":
 					// The affiliation codes 2 and 4 with a last argument of 0 are used for adding.
 					// The delete handlers send the same codes with a non-zero last argument.
-					obj.setRoomAffiliation(this.ViewState["selectedRoom"].ToString(), Server.HtmlDecode(e.Item.Cells[0].Text), 2, 0);
+					objClient.setRoomAffiliation(this.ViewState["selectedRoom"].ToString(), Server.HtmlDecode(e.Item.Cells[0].Text), 2, 0);
 					break;
 
 				case "SetOutcast":
-					obj.setRoomAffiliation(this.ViewState["selectedRoom"].ToString(), Server.HtmlDecode(e.Item.Cells[0].Text), 4, 0);
+					objClient.setRoomAffiliation(this.ViewState["selectedRoom"].ToString(), Server.HtmlDecode(e.Item.Cells[0].Text), 4, 0);
 					break;
 			}
 			getUserData();
@@ -816,8 +816,8 @@ namespace de.obtatra.groupchat.GCWebControlPage
 		{
 
 			//get adminserver information
-			obj = new GroupChatClient(strAdminHost, intAdminPort, ProtocolType.XML);
-			obj.setRoomAffiliation(this.ViewState["selectedRoom"].ToString(), Server.HtmlDecode(e.Item.Cells[0].Text), 2,1);
+			objClient = new GroupChatClient(strAdminHost, intAdminPort, ProtocolType.XML);
+			objClient.setRoomAffiliation(this.ViewState["selectedRoom"].ToString(), Server.HtmlDecode(e.Item.Cells[0].Text), 2,1);
 
 			getUserData();
 		}
@@ -826,9 +826,9 @@ namespace de.obtatra.groupchat.GCWebControlPage
 		{
 
 			//get adminserver information
-			obj = new GroupChatClient(strAdminHost, intAdminPort, ProtocolType.XML);
+			objClient = new GroupChatClient(strAdminHost, intAdminPort, ProtocolType.XML);
 
-			obj.setRoomAffiliation(this.ViewState["selectedRoom"].ToString(), Server.HtmlDecode(e.Item.Cells[0].Text), 4,2);
+			objClient.setRoomAffiliation(this.ViewState["selectedRoom"].ToString(), Server.HtmlDecode(e.Item.Cells[0].Text), 4,2);
 
 			getUserData();
 		}
@@ -1252,9 +1252,9 @@ namespace de.obtatra.groupchat.GCWebControlPage
 			}
 			else
 			{
-				obj = new GroupChatClient(strAdminHost, intAdminPort, ProtocolType.XML);
+				objClient = new GroupChatClient(strAdminHost, intAdminPort, ProtocolType.XML);
 				txbS2SPort.Enabled = true;
-				txbS2SPort.Text = obj.getS2SPort().ToString();
+				txbS2SPort.Text = objClient.getS2SPort().ToString();
 			}
 		}
 
@@ -1554,11 +1554,11 @@ namespace de.obtatra.groupchat.GCWebControlPage
 			{
 				if (ok)
 				{
-					// obj is not created in this handler. It is the client that getRoomData
+					// objClient is not created in this handler. It is the client that getRoomData
 					// assigned during Page_Load of this same request. Tables[0] holds the log rows
 					// and Tables[1] the result info. Both are encoded before binding because the
 					// grid renders cell text as HTML.
-					dsChatLog =  obj.getChatLog(intResultsPerQuery, intResultsStartFrom, startDate, endDate, startTime, endTime, strUserID, isJabberID, strRoomID, strSearchString);
+					dsChatLog =  objClient.getChatLog(intResultsPerQuery, intResultsStartFrom, startDate, endDate, startTime, endTime, strUserID, isJabberID, strRoomID, strSearchString);
 					HtmlEncodeTextColumns(dsChatLog.Tables[0]);
 					HtmlEncodeTextColumns(dsChatLog.Tables[1]);
 					dgrLogResults.DataSource = dsChatLog.Tables[0];
@@ -1845,9 +1845,9 @@ namespace de.obtatra.groupchat.GCWebControlPage
 
 			if (ok)
 			{
-				// obj here is also the client set by getRoomData in Page_Load. getChatLogAll takes
+				// objClient here is also the client set by getRoomData in Page_Load. getChatLogAll takes
 				// no page size or start index, so every matching row is exported.
-				dsChatLog =  obj.getChatLogAll(startDate, endDate, startTime, endTime, strUserID, isJabberID, strRoomID, strSearchString);
+				dsChatLog =  objClient.getChatLogAll(startDate, endDate, startTime, endTime, strUserID, isJabberID, strRoomID, strSearchString);
 
 				Response.Clear();
 				Response.Charset = ""; 

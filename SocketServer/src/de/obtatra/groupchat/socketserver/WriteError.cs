@@ -121,10 +121,7 @@ namespace de.obtatra.groupchat.socketserver
 		/// </summary>
 		public static bool alwaysSentAdminMail()
 		{
-			if(((string)_hshServiceSet[Names.LOGLEVEL]).ToLower() == Names.LOGLEVEL_ADMIN)
-				return true;
-			else 
-				return false;
+			return ((string)_hshServiceSet[Names.LOGLEVEL]).ToLower() == Names.LOGLEVEL_ADMIN;
 		}
 		
 		/// <summary>
