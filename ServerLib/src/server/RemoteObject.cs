@@ -53,7 +53,7 @@ namespace de.obtatra.groupchat.server
     private Assembly _aObject;
     private long intHeartBeat;
     private string cRefMac;
-    private UpdateLogic ulRU = new UpdateLogic();
+    private UpdateLogic objUpdateLogic = new UpdateLogic();
     private GCAdmin GCA = new GCAdmin(Config.DBConnectionString);
     private long intTimeToCheck = -1000000;
     private long intHbc = -1000000;
@@ -228,7 +228,7 @@ namespace de.obtatra.groupchat.server
 				}
 			}
 
-			this.intTimeToCheck = ulRU.getUpdateTimerInterval(this.cHeartBeat, this.intHeartBeat);
+			this.intTimeToCheck = objUpdateLogic.getUpdateTimerInterval(this.cHeartBeat, this.intHeartBeat);
 			this.intHbc = this.intTimeToCheck;
 
 			this.myTimer = new System.Timers.Timer();
@@ -245,7 +245,7 @@ namespace de.obtatra.groupchat.server
 
 			try
 			{
-				this.cDllName = ulRU.getDllToLoad(this.cRootPath, this.cDllName);
+				this.cDllName = objUpdateLogic.getDllToLoad(this.cRootPath, this.cDllName);
 
 				try
 				{
@@ -295,8 +295,8 @@ namespace de.obtatra.groupchat.server
             if (intHbc <= 0)
             {
                 // Timer steht auf 0 dann soll geprueft werden
-                ulRU.doOnlineUpdate(cRootPath, cGcLocalStoragePath);
-                intHbc = ulRU.getUpdateTimerInterval(cHeartBeat, intHeartBeat);
+                objUpdateLogic.doOnlineUpdate(cRootPath, cGcLocalStoragePath);
+                intHbc = objUpdateLogic.getUpdateTimerInterval(cHeartBeat, intHeartBeat);
                 intTimeToCheck = intHbc;
                 if (boolDebug)
                 {
@@ -306,7 +306,7 @@ namespace de.obtatra.groupchat.server
             else
             {
                 // Timer ist noch nicht ganz runter
-                intHbc = ulRU.getUpdateTimerInterval(cHeartBeat, intHeartBeat);
+                intHbc = objUpdateLogic.getUpdateTimerInterval(cHeartBeat, intHeartBeat);
                 intTimeToCheck = intHbc;
             }
 
@@ -333,7 +333,7 @@ namespace de.obtatra.groupchat.server
             rootKey.Close();
         }
 
-        string strDllToLoad = ulRU.getDllToLoad(cRootPath, cDllName);
+        string strDllToLoad = objUpdateLogic.getDllToLoad(cRootPath, cDllName);
 
         if (cDllName != strDllToLoad)
         {
